@@ -1,0 +1,34 @@
+using UnityEngine;
+using System.Collections.Generic;
+[CreateAssetMenu(fileName = "CraftingRecipeList", menuName = "Items/CraftingRecipeList")]
+public class CraftingRecipeList : ScriptableObject {
+    public List<ReceipesAsset> receipes;
+
+    /// <summary>
+    /// Returns the first recipe whose product has this id, or -1. A recipe with no productAsset
+    /// throws.
+    /// </summary>
+    public int FindReceipeIndex(int id)
+    {
+        for (int i = 0; i < receipes.Count; i++)
+        {
+            if (receipes[i].productAsset.id == id)
+            {
+                return i;
+            }
+        }
+        return -1;
+    }
+
+    public ReceipesAsset GetReceipe(int index)
+    {
+        // A negative index is not caught here and falls through to the list indexer.
+        if (index < receipes.Count)
+        {
+            return receipes[index];
+        }
+        throw new UnassignedReferenceException("Invalid receipe index");
+    }
+
+
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Behaves exactly as a StoreKeeper.
+/// </summary>
+public class HouseNpc : StoreKeeper {
+
+}

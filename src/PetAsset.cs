@@ -1,0 +1,5 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "CharacterCreate_Pet", menuName = "Items/CharacterCreate_Pet")]
+public class PetAsset : CharacterCreateAsset {
+}
