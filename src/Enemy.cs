@@ -375,7 +375,7 @@ public class Enemy : Unit {
 						
 						// calculate if we attack with status effect
 						bool special = false;
-						if (unit.specialSkill != Status.None) {
+						if (unit.specialSkill != UnitStatus.None) {
 							// There is about a 6% chance, 6 in 100, to add the unit's status
 							// effect.
 							if(Random.Range(0, 100) <= 5) {

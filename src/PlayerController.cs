@@ -609,6 +609,7 @@ public class PlayerController : MonoBehaviour
         {
             Timing.KillCoroutines("_AttackCoolDown");
             Timing.RunCoroutine(_AttackCoolDown(), "_AttackCoolDown");
+            weaponTrigger.Swing();
         }
     }
 
@@ -728,19 +729,19 @@ public class PlayerController : MonoBehaviour
     #region Animation RPC
     
     [PunRPC]
-    void RPCBoolAnim(bool v, string anim)
+    void RPCBoolAnim(bool v, int anim)
     {
         this.anim.SetBool(anim, v);
     }
 
     [PunRPC]
-    void RPCFloatAnim(float f, string anim)
+    void RPCFloatAnim(float f, int anim)
     {
         this.anim.SetFloat(anim, f);
     }
 
     [PunRPC]
-    void RPCTriggerAnim(string anim)
+    void RPCTriggerAnim(int anim)
     {
         // A remote attack goes through SwingAttack(false) so the animation plays without starting
         // a cooldown on that copy.

@@ -66,7 +66,7 @@ public class Resource : Objects
                 RPCTakeDamage(dmg);
                 // Local damage runs first, then others are told; receiving clients apply it
                 // through RPCTakeDamage without sending it on.
-                myZone.PhotonView.RPC("RPCNodeTakeDamage", PhotonTargets.Others, networkObjectId, dmg);
+                myZone.photonView.RPC("RPCNodeTakeDamage", PhotonTargets.Others, networkObjectId, dmg);
             }
         }
     }

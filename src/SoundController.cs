@@ -92,7 +92,7 @@ public class SoundController : MonoBehaviour {
 
 	public void PlaySfx(Sfx sfx)
 	{
-		if (sfx != Sfx.none)
+		if (sfx != Sfx.None)
 		{
 			// The Sfx enum value is used as a child index of soundNode, so enum order must match
 			// the node's children.

@@ -35,7 +35,7 @@ public class UI_CombineSlot : MonoBehaviour
 		// Pressing inside the slot and then dragging out hands the slot to the combine panel; a
 		// plain hover does nothing.
 		if (down) {
-			GameController.instance.hud.combine.AddToCombine (slotIndex);
+			GameController.instance.hud.combine.AddToCombine (slotIndex, null);
 		}
 	}
 
