@@ -103,7 +103,7 @@ public static class Commands
         return list;
     }
 
-    /// <summary>Every active text, as "path: text".</summary>
+    /// <summary>Every active text, as "path: text", and every shown picture, as "path: [sprite]".</summary>
     public static string Screen()
     {
         var sb = new StringBuilder();
@@ -113,6 +113,8 @@ public static class Commands
             if (c is TMPro.TMP_Text) text = ((TMPro.TMP_Text)c).text;
             else if (c is UnityEngine.UI.Text) text = ((UnityEngine.UI.Text)c).text;
             else if (c is TextMesh) text = ((TextMesh)c).text;
+            else if (c is UnityEngine.UI.Image && ((UnityEngine.UI.Image)c).enabled && ((UnityEngine.UI.Image)c).sprite != null)
+                text = "[" + ((UnityEngine.UI.Image)c).sprite.name + "]";
             if (string.IsNullOrEmpty(text)) continue;
             sb.Append(Path(c.transform)).Append(": ").AppendLine(text.Replace("\n", " / "));
         }
