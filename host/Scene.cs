@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -150,6 +151,81 @@ public static class Scene
         Array(arena, "spawnPoints", 2);
         var survival = Zone<SurvivalZoneController>(map, "survival", 1);
         survival.dayReward = game.survivalCurrency;
+        foreach (Zone zone in new Zone[] { arena, survival })
+        {
+            var exit = Place<Teleporter>(zone.transform, "portal", "exit", 5);
+            exit.exit = true;
+            exit.fromZone = zone.zoneAsset.zoneId;
+            exit.zoneAsset = AssetLoader.Load<ZoneAsset>("town");
+        }
+
+        // The town: its portals to the zones, its NPCs and a few things to harvest, open and break.
+        Transform town = game.town.transform;
+        game.town.entry.localPosition = new Vector3(2, 0, 0);
+        game.map.townEntry.position = game.town.entry.position;
+        Place<Teleporter>(town, "portal", "toArena", 20).zoneAsset = AssetLoader.Load<ZoneAsset>("arena");
+        Place<Teleporter>(town, "portal", "toSurvival", 24).zoneAsset = AssetLoader.Load<ZoneAsset>("survival");
+        Npc(town, typeof(Crafter), "Crafter", 6);
+        var store = (StoreKeeper)Npc(town, typeof(StoreKeeper), "Merchant", 8);
+        store.shopItems = new[] { "apple", "bread", "spikeTrap", "regenRing" }.Select(n => AssetLoader.Load<ItemAsset>(n)).ToArray();
+        store.quests = AssetLoader.Load<QuestAsset>("woodQuest");
+        Npc(town, typeof(StorageKeeper), "Banker", 10);
+        Npc(town, typeof(GateKeeper), "Gatekeeper", 12);
+        Npc(town, typeof(NpcIAP), "Jeweler", 14);
+        Spawn(town, "tree", 30);
+        Spawn(town, "rock", 32);
+        Spawn(town, "lockedChest", 34).GetComponent<LockedChest>().requiredKey = AssetLoader.Load<ItemAsset>("key");
+        var wall = Place<WallToHouseEvent>(town, "wall", "wall", 40);
+        wall.quest = AssetLoader.Load<QuestAsset>("wallQuest");
+    }
+
+    /// <summary>A scene object of the given kind at x, with the parts world objects have.</summary>
+    static T Place<T>(Transform parent, string sprite, string name, float x) where T : Component
+    {
+        var go = new GameObject(name);
+        go.transform.SetParent(parent, false);
+        go.transform.localPosition = new Vector3(x, 0, 0);
+        go.layer = 8;
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        go.AddComponent<PhotonView>();
+        go.AddComponent<SpriteRenderer>().sprite = Sprite.Blank(sprite);
+        var c = go.AddComponent<T>();
+        SceneLoader.Fill(go);
+        return c;
+    }
+
+    /// <summary>An NPC: its body (child 0: animator and sprite), collider and script.</summary>
+    static Npc Npc(Transform town, Type kind, string npcName, float x)
+    {
+        var go = new GameObject(npcName);
+        go.transform.SetParent(town, false);
+        go.transform.localPosition = new Vector3(x, 0, 0);
+        go.layer = 24;
+        Body(go);
+        go.AddComponent<BoxCollider2D>().isTrigger = true;
+        go.AddComponent<PhotonView>();
+        var npc = (Npc)go.AddComponent(kind);
+        npc.npcName = npcName;
+        SceneLoader.Fill(go);
+        return npc;
+    }
+
+    /// <summary>A copy of an item's world object standing in the scene.</summary>
+    static GameObject Spawn(Transform parent, string item, float x)
+    {
+        var go = UnityEngine.Object.Instantiate(AssetLoader.Load<ItemAsset>(item).prefab, parent);
+        go.name = item;
+        go.transform.localPosition = new Vector3(x, 0, 0);
+        return go;
+    }
+
+    /// <summary>A unit's body: child 0 with the animator and the sprite.</summary>
+    static void Body(GameObject unit)
+    {
+        var body = new GameObject("body");
+        body.transform.SetParent(unit.transform, false);
+        body.AddComponent<Animator>();
+        body.AddComponent<SpriteRenderer>();
     }
 
     static T Zone<T>(Transform map, string name, float x) where T : Zone
@@ -172,12 +248,16 @@ public static class Scene
         var go = new GameObject(name);
         go.transform.SetParent(prefabs, false);
         go.layer = layer;
+        if (typeof(Unit).IsAssignableFrom(kind)) Body(go);
         go.AddComponent<BoxCollider2D>().isTrigger = true;
         go.AddComponent<Rigidbody2D>();
         go.AddComponent<PhotonView>();
         go.AddComponent<SpriteRenderer>();
         go.AddComponent(kind);
         SceneLoader.Fill(go);
+        // The zone a resource stands in is set when it spawns there.
+        var resource = go.GetComponent<Resource>();
+        if (resource != null) Share(resource, "myZone", null);
         PhotonNetwork.PrefabRegistry[name] = go;
         return go;
     }

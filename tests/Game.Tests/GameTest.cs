@@ -1,0 +1,58 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Builds the scene through host/Scene.cs on a fresh data folder and drives it through the host's
+/// typed commands, as a player at the keyboard would.
+/// </summary>
+public abstract class GameTest : IDisposable
+{
+    protected readonly string dir = Path.Combine(Path.GetTempPath(), "gametest-" + Guid.NewGuid().ToString("N"));
+    protected GameController game;
+
+    protected GameTest()
+    {
+        Directory.CreateDirectory(dir);
+        Start();
+    }
+
+    /// <summary>Starts the game (again) on the same data folder, as a new run of the host would.</summary>
+    protected void Start()
+    {
+        EngineLoop.Reset();
+        Application.persistentDataPath = dir;
+        game = Scene.Build();
+    }
+
+    protected string Run(string command)
+    {
+        string output = Commands.Run(command);
+        Assert.DoesNotContain("error:", output);
+        Assert.False(output.StartsWith("no "), output);
+        return output;
+    }
+
+    protected string Screen()
+    {
+        return Commands.Screen();
+    }
+
+    /// <summary>From the main menu: an empty slot, a character with this nickname, single player, in town.</summary>
+    protected void NewGame(string nickname = "Hero")
+    {
+        Run("UI_Menu.CharacterSelect");
+        Run("UI_CharacterSlot.Select");
+        Run("InputField.set_text " + nickname);
+        Run("UI_CharacterCreate.Create");
+        Run("UI_Menu.SinglePlayer");
+        Run("wait 1");
+    }
+
+    public virtual void Dispose()
+    {
+        EngineLoop.Reset();
+        Directory.Delete(dir, true);
+    }
+}
