@@ -9,7 +9,7 @@ using UnityEngine.UI;
 /// arrays and lists, the prefabs that fields instantiate and the prefabs PhotonNetwork.Instantiate
 /// asks for by name. Prefabs live under an inactive holder, as assets outside the scene would.
 /// </summary>
-public static class Scene
+public static partial class Scene
 {
     static Transform prefabs;
 
@@ -108,7 +108,21 @@ public static class Scene
         World(game);
 
         game.sound.musicGroups = Children<InMusicGroup>(game.sound.transform, 6, null);
+        MenuParts(game);
+        ItemParts(game);
+        WorldParts(game);
+        ShopParts(game);
+        SocialParts(game);
+        OptionParts(game);
     }
+
+    // What each area of jobs adds to the scene (host/Scene.<Area>.cs).
+    static partial void MenuParts(GameController game);
+    static partial void ItemParts(GameController game);
+    static partial void WorldParts(GameController game);
+    static partial void ShopParts(GameController game);
+    static partial void SocialParts(GameController game);
+    static partial void OptionParts(GameController game);
 
     /// <summary>The world object each item stands for when dropped or placed (a pickup unless named here).</summary>
     static readonly System.Collections.Generic.Dictionary<string, Type> itemObjects = new System.Collections.Generic.Dictionary<string, Type>
