@@ -9,7 +9,7 @@ using UnityEngine;
 /// <summary>
 /// The typed commands of the host: "Type.Method args" or "Type#n.Method args" calls a public method on
 /// the first (n-th) active component of that type, as a button's OnClick would; "wait SECONDS" runs the
-/// clock; "screen" prints every active text.
+/// clock; "screen" prints every active text; "click PATH" clicks a button; "quit" pauses the app and asks it to quit.
 /// </summary>
 public static class Commands
 {
@@ -20,6 +20,9 @@ public static class Commands
         try
         {
             if (words[0] == "screen") return Screen();
+            // The app leaves the screen before it ends, as a phone's would (the game saves on pause).
+            if (words[0] == "quit") { EngineLoop.Broadcast("OnApplicationPause", true); Application.Quit(); return ""; }
+            if (words[0] == "click") return Click(words.Length > 1 ? words[1] : "");
             if (words[0] == "wait")
             {
                 float seconds;
@@ -101,6 +104,20 @@ public static class Commands
             if (c.gameObject.activeInHierarchy && (b == null || b.enabled)) list.Add(c);
         }
         return list;
+    }
+
+    /// <summary>Clicks the active button whose path ends with the name (e.g. yesNoPrompt/yesButton).</summary>
+    static string Click(string name)
+    {
+        foreach (Component c in ActiveComponents(typeof(UnityEngine.UI.Button)))
+        {
+            if (!("/" + Path(c.transform)).EndsWith("/" + name)) continue;
+            try { ((UnityEngine.UI.Button)c).onClick.Invoke(); }
+            catch (Exception e) { return "error: " + e; }
+            EngineLoop.Frame();
+            return "";
+        }
+        return "no active button " + name;
     }
 
     /// <summary>Every active text, as "path: text", and every shown picture, as "path: [sprite]".</summary>

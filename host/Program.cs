@@ -21,7 +21,6 @@ public static class Program
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {
-            if (line.Trim() == "quit") break;
             string output = Commands.Run(line);
             if (output.Length > 0) Console.WriteLine(output);
         }

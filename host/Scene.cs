@@ -89,12 +89,12 @@ public static partial class Scene
         Set(hud.menu, "friendListPrefab", Prefab(Get<GameObject>(hud.menu, "friendListPrefab"), typeof(UI_FriendListItem)));
         Prefab(hud.message.message.gameObject);
         FastPoolManager.GetPool(UI_FriendRequest.m_PrefabID, Prefab(new GameObject("friendRequest"), typeof(UI_FriendRequestAction)));
-        FastPoolManager.GetPool(Definitions.kDmgTextPoolId, Prefab(new GameObject("damageText"), typeof(DamageText)));
+        FastPoolManager.GetPool(Definitions.kDmgTextPoolId, Prefab(new GameObject("damageText"), typeof(TMPro.TextMeshPro), typeof(DamageText)));
 
         // A panel's content sits in its mainContainer, which the panel shows and hides.
         foreach (Component c in game.GetComponentsInChildren<MonoBehaviour>(true))
         {
-            var f = c.GetType().GetField("mainContainer");
+            var f = c.GetType().GetField("mainContainer", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
             var main = f == null ? null : f.GetValue(c) as GameObject;
             if (main == null || main.transform.parent != c.transform) continue;
             for (int i = c.transform.childCount - 1; i >= 0; i--)

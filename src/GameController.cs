@@ -36,6 +36,7 @@ public class GameController : MonoBehaviour
     public ItemAsset coinCurrency;
     public Goods goods;
     public DropManager dropManager;
+    public TutorialController tutorial;
 
     /// <summary>Build for the Amazon store (store links and receipt validation).</summary>
     public bool AMAZON;
@@ -98,7 +99,7 @@ public class GameController : MonoBehaviour
     /// <summary>
     /// Starts the game the menu set up (hero, slot, and the room NetworkManager joined, whose local player
     /// it has already given the hero): the HUD replaces the menu, the clock starts at day 1 and the
-    /// player enters the town.
+    /// player enters the town. A device's first game opens with the tutorial's introduction.
     /// </summary>
     public void StartGame()
     {
@@ -106,6 +107,7 @@ public class GameController : MonoBehaviour
         hud.StartGame();
         goods.RefreshFromSave();
         time.Reset();
+        tutorial.Introduction();
         // A late joiner whose player has not spawned yet gets it at the town entry (NetworkManager).
         if (player != null)
         {
@@ -158,7 +160,8 @@ public class GameController : MonoBehaviour
 
     /// <summary>
     /// Saves the inventory and equipment (while a game is on: outside one no character's items are
-    /// held) and the storage; the goods save themselves on every change.
+    /// held). The goods and the storage save themselves on every change; the storage loads only when
+    /// its screen first opens, so saving it here could write it empty over the save.
     /// </summary>
     public void SaveNoSync()
     {
@@ -166,7 +169,6 @@ public class GameController : MonoBehaviour
         {
             hud.inventory.Save();
         }
-        hud.storage.Save();
     }
 
     /// <summary>

@@ -100,6 +100,7 @@ public class TownController : MonoBehaviour {
 		// picks it in EnableTeleporter.
 		if (!PhotonNetwork.isMasterClient) {
 			GameController.instance.server.GetEnabledTeleporter (PhotonNetwork.player);
+			hostPortal.CheckHostForPortal ();
 		}
 
 

@@ -6,7 +6,8 @@ using MovementEffects;
 /// The player's hitbox in front of the hand, holding the item in hand. A swing opens the trigger
 /// for a moment; whatever it touches then is hit once: an enemy takes the held weapon's damage, an
 /// NPC talks, a world object gets the held item (Interact), the hit (TakeHit) and the tool
-/// (Harvest), and an interactable trap gets the held item only.
+/// (Harvest), a dead teammate's resurrect marker revives the teammate, and an interactable trap
+/// gets the held item only.
 /// </summary>
 [RequireComponent(typeof(BoxCollider2D))]
 public class WeaponTrigger : MonoBehaviour
@@ -143,6 +144,16 @@ public class WeaponTrigger : MonoBehaviour
                 obj.Interact(weapon);
                 obj.TakeHit(Damage);
                 obj.Harvest(weapon);
+            }
+            else
+            {
+                // A dead teammate's resurrect marker: the hit brings the teammate back.
+                Transform body = col.transform.parent;
+                PlayerController mate = body == null ? null : body.GetComponent<PlayerController>();
+                if (mate != null && mate.dead)
+                {
+                    mate.Resurrect();
+                }
             }
         }
         else if (layer == Definitions.kTrapInteractable)

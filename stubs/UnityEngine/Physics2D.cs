@@ -43,10 +43,10 @@ namespace UnityEngine
     }
 
     /// <summary>Simplified body. Each frame a non-kinematic body on an active object moves by its velocity.
-    /// A body with gravityScale != 0 stands on flat ground at its own height: no gravity or falling, its
-    /// vertical velocity is dropped each step (a jump doesn't lift it) and ground friction slows it
-    /// horizontally. gravityScale 0 (flying) bodies move freely, slowed only by drag. Left out: collisions
-    /// between bodies, rotation, kinematic movement, sleeping.</summary>
+    /// A body with gravityScale != 0 stands on flat ground at its own height: pushed up (a jump), it rises
+    /// and falls back to that height under gravity; on the ground its vertical velocity is dropped each step
+    /// and ground friction slows it horizontally. gravityScale 0 (flying) bodies move freely, slowed only by
+    /// drag. Left out: collisions between bodies, rotation, kinematic movement, sleeping.</summary>
     public class Rigidbody2D : Component
     {
         public Vector2 velocity;
@@ -58,18 +58,29 @@ namespace UnityEngine
         /// <summary>A Force adds force/mass over one of Unity's fixed steps (0.02 s), as Unity would.</summary>
         public void AddForce(Vector2 force) { if (!isKinematic) velocity += force / mass * Time.fixedDeltaTime; }
 
+        /// <summary>Height above the flat ground the body left with an upward push (0: on the ground).</summary>
+        float lift;
+
         internal void Step(float dt)
         {
             if (isKinematic || dt <= 0) return;
             var p = transform.position;
+            float dy = 0;
             if (gravityScale != 0)
             {
-                velocity.y = 0;
-                float slow = friction * 9.81f * Math.Abs(gravityScale) * dt;
+                if (velocity.y > 0 || lift > 0)
+                {
+                    velocity.y -= 9.81f * gravityScale * dt;
+                    dy = velocity.y * dt;
+                    lift += dy;
+                    if (lift <= 0) { dy -= lift; lift = 0; velocity.y = 0; }
+                }
+                else velocity.y = 0;
+                float slow = lift > 0 ? 0 : friction * 9.81f * Math.Abs(gravityScale) * dt;
                 velocity.x = Math.Abs(velocity.x) <= slow ? 0 : velocity.x - Math.Sign(velocity.x) * slow;
             }
             if (drag > 0) velocity *= 1f / (1f + drag * dt);
-            transform.position = new Vector3(p.x + velocity.x * dt, p.y + velocity.y * dt, p.z);
+            transform.position = new Vector3(p.x + velocity.x * dt, p.y + (gravityScale != 0 ? dy : velocity.y * dt), p.z);
         }
     }
 

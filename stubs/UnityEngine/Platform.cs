@@ -95,7 +95,8 @@ namespace UnityEngine
     {
         public static bool supportsRenderTextures { get { return true; } }
         public static string deviceUniqueIdentifier { get { return "local-host-device-0001"; } }
-        public static float batteryLevel { get { return 1f; } }
+        /// <summary>Full unless a test sets it (back to full on EngineLoop.Reset).</summary>
+        public static float batteryLevel { get; set; } = 1f;
     }
 
     public static class Screen
@@ -184,6 +185,7 @@ namespace UnityEngine
         internal static void ResetRecords()
         {
             Application.ResetFlags();
+            SystemInfo.batteryLevel = 1f;
             Analytics.Analytics.Events.Clear();
             Social.ResetRecords();
             EventSystems.EventSystem.PointerOverGameObject = true;

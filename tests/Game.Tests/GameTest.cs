@@ -50,6 +50,19 @@ public abstract class GameTest : IDisposable
         Run("wait 1");
     }
 
+    /// <summary>From town into the survival zone, its portal opened at the gatekeeper.</summary>
+    protected void EnterSurvival()
+    {
+        Run("GateKeeper.Talk");
+        Run("UI_TeleportButton#2.Activate");
+        Teleporter portal = game.town.Teleporter(1);
+        game.player.Teleport(portal.transform.position);
+        Run("wait 1");
+        portal.TakeHit(1);
+        Run("wait 2");
+        Assert.True(game.map.InSurvivalZone);
+    }
+
     public virtual void Dispose()
     {
         EngineLoop.Reset();

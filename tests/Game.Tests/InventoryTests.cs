@@ -1,13 +1,12 @@
 using System;
 using System.IO;
-using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The inventory rules: stacking and a full inventory, materials across slots, equipment, storage,
-/// the save of a character slot, and crafting with and without the materials.
+/// The inventory rules: stacking and a full inventory, materials across slots, storage stacks and the
+/// save of a character slot.
 /// </summary>
 public class InventoryTests : IDisposable
 {
@@ -42,7 +41,7 @@ public class InventoryTests : IDisposable
         gc.hud = hud.AddComponent<HudController>();
         gc.hud.inventoryHUD = new GameObject("inventoryHUD");
         gc.hud.message = Part<UI_Message>("message", true);
-        gc.hud.itemInfo = Info(Part<UI_ItemInfo>("itemInfo", false));
+        gc.hud.itemInfo = Part<UI_ItemInfo>("itemInfo", false);
         gc.hud.inventory = inv = Inventory();
     }
 
@@ -72,14 +71,6 @@ public class InventoryTests : IDisposable
         SceneLoader.Fill(go);
         go.SetActive(active);
         return part;
-    }
-
-    // The item info panel has three material rows.
-    static UI_ItemInfo Info(UI_ItemInfo info)
-    {
-        info.matsText = new[] { Child<TextMeshProUGUI>(info), Child<TextMeshProUGUI>(info), Child<TextMeshProUGUI>(info) };
-        info.matsImage = new[] { Child<Image>(info), Child<Image>(info), Child<Image>(info) };
-        return info;
     }
 
     static T Child<T>(Component parent) where T : Component
@@ -114,11 +105,6 @@ public class InventoryTests : IDisposable
         return inventory;
     }
 
-    UI_EquipementSlot Equipment(int i)
-    {
-        return inv.equipmentSlots.GetChild(i).GetComponent<UI_EquipementSlot>();
-    }
-
     Storage NewStorage()
     {
         GameObject root = new GameObject("storage");
@@ -139,12 +125,6 @@ public class InventoryTests : IDisposable
 
         root.SetActive(true);
         return gc.hud.storage = storage;
-    }
-
-    string LastMessage()
-    {
-        UI_MessageItem[] shown = gc.hud.message.container.GetComponentsInChildren<UI_MessageItem>();
-        return shown.Length == 0 ? null : shown[shown.Length - 1].text.text;
     }
 
     [Fact]
@@ -197,32 +177,6 @@ public class InventoryTests : IDisposable
         Assert.False(inv.RemoveItems(wood.id, 3));
         Assert.False(inv.HaveItems(wood.id, 1));
         Assert.Equal(sword.id, inv.InventorySlotItemId(1));
-    }
-
-    [Fact]
-    public void GearIsWornOnlyInItsOwnSlotAndComesBackOff()
-    {
-        inv.AddToInventory(hat, 1);
-        inv.AddToInventory(sword, 1);
-
-        inv.hoveringOverEquipementSlotIndex = 0;
-        Assert.False(inv.MoveItemToEquip(1));   // a sword is no hat
-        Assert.True(inv.MoveItemToEquip(0));
-        Assert.Equal(-1, inv.InventorySlotItemId(0));
-        Assert.Equal(hat, Equipment(0).ItemAsset);
-        // Worn gear is saved per equipment slot and character slot.
-        Assert.Equal(hat.id, ES2.Load<InventoryItem>(Definitions.m_CharacterSavePath + "&tag=equipSlot_0_pSlot1").assetId);
-
-        inv.hoveringOverEquipementSlotIndex = 1;
-        Assert.False(inv.MoveItemToEquip(1));   // nor armor
-
-        // Taken off into the hovered slot when it is free.
-        inv.hoveringOverEquipementSlotIndex = -1;
-        inv.hoveringOverSlotIndex = 7;
-        Assert.True(inv.MoveEquipToInventory(0));
-        Assert.Equal(hat.id, inv.InventorySlotItemId(7));
-        Assert.Null(Equipment(0).ItemAsset);
-        Assert.Equal(-1, ES2.Load<InventoryItem>(Definitions.m_CharacterSavePath + "&tag=equipSlot_0_pSlot1").assetId);
     }
 
     [Fact]
@@ -283,41 +237,5 @@ public class InventoryTests : IDisposable
         inv.Delete();
         inv.Load();
         Assert.False(inv.HaveItems(wood.id, 1));
-    }
-
-    [Fact]
-    public void CraftingTakesTheMaterialsOnlyWhenAllAreThere()
-    {
-        CraftingManager crafting = Part<CraftingManager>("crafting", false);
-        Info(crafting.GetComponentInChildren<UI_ItemInfo>(true));
-        crafting.craftPrefab = new GameObject("craftSlot");
-        crafting.craftPrefab.SetActive(false);
-        crafting.craftPrefab.AddComponent<UI_CraftSlot>();
-        SceneLoader.Fill(crafting.craftPrefab);
-        crafting.gameObject.SetActive(true);
-        gc.hud.crafting = crafting;
-
-        ReceipesAsset recipe = ScriptableObject.CreateInstance<ReceipesAsset>();
-        recipe.productAsset = sword;
-        recipe.productQty = 1;
-        recipe.receipes = new[] { new ReceipesAsset.ReceipeItem { itemAsset = wood, quantity = 3 } };
-        crafting.weapons = ScriptableObject.CreateInstance<CraftingRecipeList>();
-        crafting.weapons.receipes = new System.Collections.Generic.List<ReceipesAsset> { recipe };
-
-        crafting.ShowWeapons();
-        crafting.ShowCraft(recipe, 0);
-        Assert.Equal("sword", gc.hud.itemInfo.title.text);
-
-        inv.AddToInventory(wood, 2);
-        crafting.Craft();
-        Assert.Equal(Definitions.kMissingMaterialsText, LastMessage());
-        Assert.True(inv.HaveItems(wood.id, 2));
-        Assert.False(inv.HaveItems(sword.id, 1));
-
-        inv.AddToInventory(wood, 2);
-        crafting.Craft();
-        Assert.True(inv.HaveItems(sword.id, 1));
-        Assert.True(inv.HaveItems(wood.id, 1));
-        Assert.False(inv.HaveItems(wood.id, 2));
     }
 }

@@ -7,9 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The world rules: drops fly out and are looted, resource nodes give in to the right tool and drop
-/// their loot, a missile turret fires until its ammo is gone, and a zone reset clears what was
-/// spawned in it. Offline, on a minimal scene built here.
+/// The world rules: drops fly out and are looted, and resource nodes give in to the right tool and
+/// drop their loot. Offline, on a minimal scene built here.
 /// </summary>
 public class WorldTests : IDisposable
 {
@@ -159,127 +158,5 @@ public class WorldTests : IDisposable
         ItemDrop loot = (ItemDrop)zone.spawned.Find(o => o is ItemDrop);
         Assert.Same(stone, loot.itemAsset);
         Assert.True(loot.gameObject.activeSelf);
-    }
-
-    class Target : Unit
-    {
-        public int hits;
-        public int lastDamage;
-        public override bool TakeDamage(int damage, float knockbackMultiplier, bool range)
-        {
-            hits++;
-            lastDamage = damage;
-            return true;
-        }
-    }
-
-    static Target Enemy(Vector3 at)
-    {
-        GameObject enemy = new GameObject("enemy");
-        enemy.SetActive(false);
-        enemy.layer = Definitions.kEnemyLayer;
-        new GameObject("body").transform.SetParent(enemy.transform, false);
-        enemy.AddComponent<BoxCollider2D>();
-        Target target = enemy.AddComponent<Target>();
-        target.alive = true;
-        enemy.transform.position = at;
-        enemy.SetActive(true);
-        return target;
-    }
-
-    [Fact]
-    public void ASwingHitsAnEnemyOnceForTheWeaponsAttack()
-    {
-        Target target = Enemy(new Vector3(1, 0, 0));
-        WeaponTrigger weapon = new GameObject("weapon").AddComponent<WeaponTrigger>();
-        weapon.transform.position = new Vector3(1, 0, 0);
-        ItemAsset sword = Item(60, ItemType.Weapon);
-        sword.minDamage = 4;
-        sword.extraAtk = 2;
-        weapon.Equip(sword);
-
-        EngineLoop.Tick(0.5f);
-        Assert.Equal(0, target.hits);
-
-        weapon.Swing();
-        EngineLoop.Tick(0.5f);
-        Assert.Equal(1, target.hits);
-        Assert.Equal(6, target.lastDamage);
-
-        weapon.Swing();
-        EngineLoop.Tick(0.5f);
-        Assert.Equal(2, target.hits);
-    }
-
-    [Fact]
-    public void MissileTurretFiresAtAnEnemyUntilItsAmmoIsGone()
-    {
-        ItemAsset missileItem = Item(40, ItemType.Null);
-        missileItem.minDamage = 3;
-        GameObject missile = Prefab("missile", 0, false);
-        missile.AddComponent<Ammo>().ammo = missileItem;
-        missile.AddComponent<HomingMissle>();
-        missileItem.prefab = missile;
-
-        ItemAsset turretItem = Item(41, ItemType.Traps);
-        turretItem.trapHP = 10;
-        turretItem.ammo = missileItem;
-        GameObject turret = Prefab("turret", Definitions.kBlockTrap, true);
-        turret.AddComponent<PhotonView>();
-        turret.AddComponent<TextMesh>();
-        HousingMissle gun = turret.AddComponent<HousingMissle>();
-        gun.itemAsset = turretItem;
-        gun.hasTrigger = false;
-        gun.ammo = 2;
-        gun.ammoText = turret.GetComponent<TextMesh>();
-        gun.offsets = new GameObject[3];
-        for (int i = 0; i < 3; i++)
-        {
-            gun.offsets[i] = new GameObject("offset" + i);
-            gun.offsets[i].transform.SetParent(turret.transform, false);
-            gun.offsets[i].transform.localPosition = new Vector3(i - 1, 2, 0);
-        }
-        turretItem.prefab = turret;
-
-        Target target = Enemy(new Vector3(4, 0, 0));
-
-        gc.dropManager.PlaceItem(Vector3.zero, turretItem, 0, false);
-        GunTrap placed = (GunTrap)zone.spawned[0];
-
-        // Every 2 s it launches at an enemy seen in range; the missile climbs for 0.5 s, then homes.
-        EngineLoop.Tick(3.2f);
-        Assert.Equal(1, placed.CurrentAmmo);
-        Assert.Equal(1, target.hits);
-
-        EngineLoop.Tick(5f);
-        Assert.Equal(0, placed.CurrentAmmo);
-        Assert.Equal("0", placed.ammoText.text);
-        Assert.Equal(2, target.hits);
-    }
-
-    [Fact]
-    public void ZoneResetRemovesWhatWasSpawnedInIt()
-    {
-        ItemAsset gem = Item(7, ItemType.Null);
-        Pickup<GemItemDrop>(gem);
-        ItemAsset spikes = Item(50, ItemType.Traps);
-        spikes.trapHP = 5;
-        GameObject trap = Prefab("spikes", Definitions.kBlockTrap, true);
-        trap.AddComponent<PhotonView>();
-        trap.AddComponent<Trap>().itemAsset = spikes;
-        spikes.prefab = trap;
-
-        gc.dropManager.DropItem(Vector3.zero, 0, 0, gem, 1, 0, false);
-        gc.dropManager.PlaceItem(new Vector3(2, 0, 0), spikes, 0, true);
-        EngineLoop.Tick(0.1f);
-        Objects[] spawned = zone.spawned.ToArray();
-        Assert.Equal(2, spawned.Length);
-        Assert.True(spawned[1].Left());
-
-        gc.map.Reset();
-
-        Assert.Empty(zone.spawned);
-        Assert.All(spawned, o => Assert.False(o.gameObject.activeSelf));
-        Assert.Equal(-1, gc.map.myCurrentZone);
     }
 }

@@ -1,0 +1,37 @@
+/// <summary>The menu area's scene parts: the prompts' buttons, the ready screen's labels and the tutorial's speaker.</summary>
+public static partial class Scene
+{
+    static partial void MenuParts(GameController game)
+    {
+        // The prompt's buttons close it, besides the answer each prompt adds.
+        UI_YesNoPrompt prompt = game.hud.yesNoPrompt;
+        prompt.yesButton.onClick.AddListener(() => prompt.Close());
+        prompt.noButton.onClick.AddListener(() => prompt.Close());
+        // The quit prompt's own text and buttons: yes quits, no closes it again.
+        UI_YesNoPrompt quit = game.hud.quitPrompt;
+        quit.desc.text = "Quit the game?";
+        quit.yesText.text = "Yes";
+        quit.noText.text = "No";
+        quit.yesButton.onClick.AddListener(quit.Quit);
+        quit.noButton.onClick.AddListener(game.hud.ShowQuit);
+
+        // A locked race's price is written on its buy button.
+        var races = Get<UI_ChracterCreateItem>(game.hud.characterCreate, "race");
+        Under(races.buyButton, races.buyCost);
+
+        // The ready screen's buttons: continue the saved survival game, or a new one alone or online.
+        string[] ready = { "readyContinue", "Continue", "readySingle", "New Single Player", "readyMulti", "New Multiplayer" };
+        for (int i = 0; i < ready.Length; i += 2)
+        {
+            var label = new UnityEngine.GameObject("label").AddComponent<TMPro.TextMeshProUGUI>();
+            var button = Get<UnityEngine.GameObject>(game.hud.menu, ready[i]);
+            Under(Get<UnityEngine.GameObject>(game.hud.menu, "readyScreen"), button);
+            label.transform.SetParent(button.transform, false);
+            label.text = ready[i + 1];
+        }
+
+        // The introduction's speaker: only its name and talking head are read, so it stays out of the world.
+        Share(game.tutorial, "milk", Npc(prefabs, typeof(Npc), "Milk", 0));
+        game.tutorial.introText = new[] { "Welcome to town!", "Gather, craft and survive the nights." };
+    }
+}
