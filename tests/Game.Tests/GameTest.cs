@@ -22,6 +22,9 @@ public abstract class GameTest : IDisposable
     protected void Start()
     {
         EngineLoop.Reset();
+        // The same draws each run, so a test's fights and loot don't change from run to run.
+        UnityEngine.Random.InitState(1);
+        rds.RDSRandom.Seed(1);
         Application.persistentDataPath = dir;
         game = Scene.Build();
     }
