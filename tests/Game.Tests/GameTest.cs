@@ -53,6 +53,34 @@ public abstract class GameTest : IDisposable
         Run("wait 1");
     }
 
+    /// <summary>After a restart: the first slot's saved character, single player, in town.</summary>
+    protected void Continue()
+    {
+        Run("UI_Menu.CharacterSelect");
+        Run("UI_CharacterSlot.Select");
+        Run("UI_Menu.SinglePlayer");
+        Run("wait 1");
+    }
+
+    protected InventoryManager Inv { get { return game.hud.inventory; } }
+
+    protected static ItemAsset Item(string name)
+    {
+        return AssetLoader.Load<ItemAsset>(name);
+    }
+
+    protected void Give(string item, int quantity = 1)
+    {
+        Assert.True(Inv.AddToInventory(Item(item), quantity));
+    }
+
+    /// <summary>The attack button, pressed and let go.</summary>
+    protected void Swing()
+    {
+        Run("ActionButton.Down");
+        Run("ActionButton.Up");
+    }
+
     /// <summary>From town into the survival zone, its portal opened at the gatekeeper.</summary>
     protected void EnterSurvival()
     {

@@ -6,18 +6,6 @@ using Xunit;
 /// <summary>J09–J21 (shared/jobs.md): the items, driven as a player would from the host.</summary>
 public class ItemsTests : GameTest
 {
-    InventoryManager Inv { get { return game.hud.inventory; } }
-
-    static ItemAsset Item(string name)
-    {
-        return AssetLoader.Load<ItemAsset>(name);
-    }
-
-    void Give(string item, int quantity = 1)
-    {
-        Assert.True(Inv.AddToInventory(Item(item), quantity));
-    }
-
     int Id(int slot)
     {
         return Inv.InventorySlotItemId(slot);
@@ -48,16 +36,6 @@ public class ItemsTests : GameTest
         Run("wait 0.1");
         Run("PlayerController.Attack");
         Run("wait 0.5");
-    }
-
-    /// <summary>From the main menu of a new run on the same saves: the first character, single player.</summary>
-    void Continue()
-    {
-        Start();
-        Run("UI_Menu.CharacterSelect");
-        Run("UI_CharacterSlot.Select");
-        Run("UI_Menu.SinglePlayer");
-        Run("wait 1");
     }
 
     /// <summary>Seeds the random draw so that the next roll of 0..100 is under the rate or not.</summary>
@@ -170,6 +148,7 @@ public class ItemsTests : GameTest
         Hold(0);
         Assert.Equal("woodSword", game.player.EquippedWeapon.name);
 
+        Start();
         Continue();
         Assert.Equal(13, game.player.Stats.MaxHP);
         Run("HudController.ShowInventory true");
@@ -356,6 +335,7 @@ public class ItemsTests : GameTest
         Assert.True(ES2.Exists(Definitions.m_CharacterSavePath + "&tag=townFurnace"));
 
         // After a restart the unconfirmed clock makes it wait its fixed 600 s.
+        Start();
         Continue();
         furnace = Town<Furnace>();
         Run("wait 60");
@@ -396,6 +376,7 @@ public class ItemsTests : GameTest
         Drag("UI_InventorySlot#4", "UI_ChestSlot#1");
         Assert.Equal(-1, Id(3));
 
+        Start();
         Continue();
         SwingAt(game.town.GetComponentInChildren<StorageKeeper>());
         Assert.Contains("actualList/Slot_0/itemImage: [apple]", Screen());

@@ -40,7 +40,7 @@ public class MenuTests : GameTest
         Run("UI_Menu.SinglePlayer");
         Run("wait 1");
 
-        game.dropManager.DropItem(game.player.transform.position, 0, 0, AssetLoader.Load<ItemAsset>("gem"), 60, -1, false);
+        game.dropManager.DropItem(game.player.transform.position, 0, 0, Item("gem"), 60, -1, false);
         Run("wait 2");
         Assert.Equal(60, game.goods.Gems);
         Run("HudController.LeaveGame");

@@ -14,15 +14,6 @@ public class OptionsTests : GameTest
 
     bool CloudHoldsTheSave { get { return File.ReadAllBytes(CloudFile).SequenceEqual(File.ReadAllBytes(Path.Combine(dir, "c.es"))); } }
 
-    /// <summary>The first slot's hero, back in town.</summary>
-    void Continue()
-    {
-        Run("UI_Menu.CharacterSelect");
-        Run("UI_CharacterSlot.Select");
-        Run("UI_Menu.SinglePlayer");
-        Run("wait 1");
-    }
-
     [Fact]
     public void PlayQuitAndStartAgainBringTheSavesBack()
     {

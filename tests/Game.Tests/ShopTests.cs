@@ -20,11 +20,9 @@ public class ShopTests : GameTest
         base.Dispose();
     }
 
-    InventoryManager Inv { get { return game.hud.inventory; } }
-
     int Count(string item)
     {
-        int id = AssetLoader.Load<ItemAsset>(item).id, n = 0;
+        int id = Item(item).id, n = 0;
         for (int i = 0; i < 25; i++) if (Inv.InventorySlotItemId(i) == id) n += Inv.InventorySlotItemQty(i);
         return n;
     }
@@ -35,14 +33,9 @@ public class ShopTests : GameTest
         return box.GetChild(box.childCount - 1).GetComponent<UI_MessageItem>().text.text;
     }
 
-    void Give(string item, int quantity)
-    {
-        Assert.True(Inv.AddToInventory(AssetLoader.Load<ItemAsset>(item), quantity, false));
-    }
-
     void FillInventory()
     {
-        while (Inv.AddToInventory(AssetLoader.Load<ItemAsset>("axe"), 1, false)) { }
+        while (Inv.AddToInventory(Item("axe"), 1, false)) { }
     }
 
     int Total()
@@ -50,21 +43,6 @@ public class ShopTests : GameTest
         int n = 0;
         for (int i = 0; i < 25; i++) n += Inv.InventorySlotItemQty(i);
         return n;
-    }
-
-    void Swing()
-    {
-        Run("ActionButton.Down");
-        Run("ActionButton.Up");
-    }
-
-    /// <summary>After a restart: the saved character, single player, in town.</summary>
-    void ContinueGame()
-    {
-        Run("UI_Menu.CharacterSelect");
-        Run("UI_CharacterSlot.Select");
-        Run("UI_Menu.SinglePlayer");
-        Run("wait 1");
     }
 
     bool Logged(string text)
@@ -255,7 +233,7 @@ public class ShopTests : GameTest
 
         Start();
         ServerAnswered();
-        ContinueGame();
+        Continue();
         Assert.NotNull(game.adPromo.currentChest);
         Swing();
         Assert.Equal(0, RewardBasedVideoAd.Instance.ShownCount);
@@ -280,7 +258,7 @@ public class ShopTests : GameTest
 
         Start();
         ServerAnswered();
-        ContinueGame();
+        Continue();
         Assert.True(game.hud.freeSpinButton.activeSelf);
         int items = Total();
         Run("HudController.ShowFreeGiftSpin");

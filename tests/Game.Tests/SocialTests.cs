@@ -181,7 +181,7 @@ public class SocialTests : GameTest
         Run("UI_Trade.AddPrice -100000");
         Run("UI_Trade.AddPrice 24");
         Run("UI_Trade.Accept");
-        Assert.Equal(0, game.hud.inventory.InventorySlotItemQty(3));
+        Assert.Equal(0, Inv.InventorySlotItemQty(3));
         Assert.Equal("1 x 25<sprite=4>", game.myTradeNode.priceText.text);
         Assert.Equal(50, PhotonNetwork.player.customProperties["tradeId"]);
 
@@ -196,7 +196,7 @@ public class SocialTests : GameTest
         Pick(1);
         Run("UI_Trade.Accept");
         Assert.Contains("There is already a trade.", Screen());
-        Assert.Equal(30, game.hud.inventory.InventorySlotItemId(0));
+        Assert.Equal(30, Inv.InventorySlotItemId(0));
         Assert.Empty(EngineLoop.Errors);
     }
 

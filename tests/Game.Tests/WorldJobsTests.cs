@@ -13,12 +13,6 @@ public class WorldJobsTests : GameTest
         Run("ActionButton.Move" + arrow + " false");
     }
 
-    void Swing()
-    {
-        Run("ActionButton.Down");
-        Run("ActionButton.Up");
-    }
-
     /// <summary>Holds the item of the n-th hotbar slot.</summary>
     void HoldHotbar(int n = 1)
     {
@@ -30,9 +24,9 @@ public class WorldJobsTests : GameTest
     void HotbarWith(params string[] items)
     {
         for (int slot = 1; slot < 4; slot++)
-            game.hud.inventory.RemoveItems(game.hud.inventory.InventorySlotItemId(slot), game.hud.inventory.InventorySlotItemQty(slot));
+            Inv.RemoveItems(Inv.InventorySlotItemId(slot), Inv.InventorySlotItemQty(slot));
         foreach (string item in items)
-            game.hud.inventory.AddToInventory(AssetLoader.Load<ItemAsset>(item), item == "spikeTrap" ? 2 : 1);
+            Inv.AddToInventory(Item(item), item == "spikeTrap" ? 2 : 1);
     }
 
     /// <summary>From town: the Gatekeeper's panel opens the survival portal, which the player hits to go in.</summary>
@@ -123,7 +117,7 @@ public class WorldJobsTests : GameTest
     public void J23_EnemiesChargeJumpAndShootAndAKilledOneDropsItsLoot()
     {
         NewGame();
-        game.hud.inventory.AddToInventory(AssetLoader.Load<ItemAsset>("steelSword"), 1);
+        Inv.AddToInventory(Item("steelSword"), 1);
         HoldHotbar(5);
         WalkIntoSurvival();
         Zone zone = game.map.CurrentZone;
@@ -195,7 +189,7 @@ public class WorldJobsTests : GameTest
     {
         NewGame();
         foreach (string item in new[] { "poisonMushroom", "antidoteRing", "leatherArmor" })
-            game.hud.inventory.AddToInventory(AssetLoader.Load<ItemAsset>(item), 1);
+            Inv.AddToInventory(Item(item), 1);
         WalkIntoSurvival();
 
         // The piston left of the entry hurts for 1, with a damage number.
@@ -272,7 +266,7 @@ public class WorldJobsTests : GameTest
         Run("wait 2");
         Assert.Contains("score: 8" + Definitions.kDaysRewardText, Screen());
         Assert.Contains("rewardImage: [key]", Screen());
-        Assert.True(game.hud.inventory.HaveItems(AssetLoader.Load<ItemAsset>("key").id, 1));
+        Assert.True(Inv.HaveItems(Item("key").id, 1));
         Run("UI_Gameover.ReturnToTown");
         Assert.Equal(new Vector3(2, 0, 0), game.player.Position);
         Assert.Empty(EngineLoop.Errors);
@@ -323,7 +317,7 @@ public class WorldJobsTests : GameTest
         Run("wait 0.5");
         Swing();
         Trap spikes = zone.spawned.OfType<Trap>().Last();
-        Assert.Equal(1, game.hud.inventory.InventorySlotItemQty(1));
+        Assert.Equal(1, Inv.InventorySlotItemQty(1));
         Walk("Right", 4);
         x = spikes.transform.position.x - zone.transform.position.x;
         int before = zone.enemiesSpawned.Count;
@@ -389,12 +383,12 @@ public class WorldJobsTests : GameTest
         Assert.Contains(Definitions.kZoneCostNeed, Screen());
         Assert.Equal(-1, game.town.GetActiveTeleporter());
 
-        game.hud.inventory.AddToInventory(game.coinCurrency, 12);
+        Inv.AddToInventory(game.coinCurrency, 12);
         Run("UI_TeleportButton.Activate");
         Run("wait 0.5");
         Assert.DoesNotContain("zonePrefab(Clone)", Screen());
-        Assert.True(game.hud.inventory.HaveItems(game.coinCurrency.id, 2));
-        Assert.False(game.hud.inventory.HaveItems(game.coinCurrency.id, 3));
+        Assert.True(Inv.HaveItems(game.coinCurrency.id, 2));
+        Assert.False(Inv.HaveItems(game.coinCurrency.id, 3));
         Assert.Contains("town/toArena/title: Arena", Screen());
 
         // Hit, the portal takes the player into the arena and closes behind him (closeOnUse).
@@ -423,7 +417,7 @@ public class WorldJobsTests : GameTest
     public void J29_TheArenaSendsWavesThenWarnsOfTheBossAfter180sAndSpawnsIt()
     {
         NewGame();
-        game.hud.inventory.AddToInventory(game.coinCurrency, 10);
+        Inv.AddToInventory(game.coinCurrency, 10);
         Walk("Right", 3.2f);
         Swing();
         Run("UI_TeleportButton.Activate");
@@ -471,11 +465,11 @@ public class WorldJobsTests : GameTest
         Assert.NotEmpty(survival.enemiesSpawned);
 
         // A new day past the second gives the day's reward: the clock (synced to 23:00 of day 2) turns to day 3.
-        Assert.False(game.hud.inventory.HaveItems(game.survivalCurrency.id, 1));
+        Assert.False(Inv.HaveItems(game.survivalCurrency.id, 1));
         Run("TimeController.SetTime 23 2");
         KeepAway(survival, 10.5f);
         Assert.Contains("clock/day: Day 3", Screen());
-        Assert.True(game.hud.inventory.HaveItems(game.survivalCurrency.id, 1));
+        Assert.True(Inv.HaveItems(game.survivalCurrency.id, 1));
 
         // Leaving the game saves the zone: its trap, its monsters, the time and the day.
         HoldHotbar(2);
@@ -558,8 +552,8 @@ public class WorldJobsTests : GameTest
     public void J32_AQuestIsToldCompletedWithItsItemsUnlessTheInventoryIsFullAndTheWallNeedsItsTool()
     {
         NewGame();
-        ItemAsset wood = AssetLoader.Load<ItemAsset>("wood"), axe = AssetLoader.Load<ItemAsset>("axe");
-        game.hud.inventory.AddToInventory(AssetLoader.Load<ItemAsset>("ironPickaxe"), 1);
+        ItemAsset wood = Item("wood"), axe = Item("axe");
+        Inv.AddToInventory(Item("ironPickaxe"), 1);
 
         // The Merchant (at 8) tells his quest, typed out with his talking head.
         Walk("Right", 1.9f);
@@ -571,25 +565,25 @@ public class WorldJobsTests : GameTest
         Assert.DoesNotContain("conversation/mainContainer", Screen());
 
         // With the wood but a full inventory he can't give the reward: the quest stays open.
-        game.hud.inventory.AddToInventory(wood, 5);
-        while (game.hud.inventory.AddToInventory(axe, 1)) { }
+        Inv.AddToInventory(wood, 5);
+        while (Inv.AddToInventory(axe, 1)) { }
         Run("wait 0.5");
         Swing();
         Run("wait 0.6");
         Assert.Contains(Definitions.kInventoryFullText, Screen());
         Assert.Contains("text: Bring me 5 wood, traveller.", Screen());
         Run("UI_Conversation.Next");
-        Assert.True(game.hud.inventory.HaveItems(wood.id, 5));
+        Assert.True(Inv.HaveItems(wood.id, 5));
 
         // With room, the wood is taken, the reward given and the next quest of the chain is told.
-        game.hud.inventory.RemoveItems(axe.id, 10);
+        Inv.RemoveItems(axe.id, 10);
         Run("wait 0.5");
         Swing();
         Run("wait 0.6");
         Assert.Contains("text: Thank you! Here are some coins.", Screen());
         Run("UI_Conversation.Next");
-        Assert.False(game.hud.inventory.HaveItems(wood.id, 1));
-        Assert.True(game.hud.inventory.HaveItems(game.coinCurrency.id, 10));
+        Assert.False(Inv.HaveItems(wood.id, 1));
+        Assert.True(Inv.HaveItems(game.coinCurrency.id, 10));
         Run("wait 0.5");
         Swing();
         Run("wait 0.6");
@@ -610,7 +604,7 @@ public class WorldJobsTests : GameTest
         }
         Run("wait 1");
         Assert.False(game.town.GetComponentInChildren<WallToHouseEvent>(true).gameObject.activeSelf);
-        Assert.True(game.hud.inventory.HaveItems(game.coinCurrency.id, 15));
+        Assert.True(Inv.HaveItems(game.coinCurrency.id, 15));
         Assert.True(ES2.Exists(Definitions.m_CharacterSavePath + "&tag=quest_3"));
         Assert.Empty(EngineLoop.Errors);
     }
