@@ -1,97 +1,54 @@
-using System;
-using System.IO;
-using TMPro;
 using UnityEngine;
 using Xunit;
 
 /// <summary>
 /// The core rules: gems, the account uid, the survival-zone save, status effects and equipment bonuses.
 /// </summary>
-public class CoreTests : IDisposable
+public class CoreTests : GameTest
 {
-    readonly string dir;
-
-    public CoreTests()
-    {
-        EngineLoop.Reset();
-        dir = Path.Combine(Path.GetTempPath(), "coretests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Application.persistentDataPath = dir;
-    }
-
-    public void Dispose()
-    {
-        EngineLoop.Reset();
-        Directory.Delete(dir, true);
-    }
-
-    static GameController NewGameController()
-    {
-        return new GameObject("GameController").AddComponent<GameController>();
-    }
-
-    // A GameController with the part of the HUD the goods write to (inactive, so no Awake runs).
-    static GameController WithGoods()
-    {
-        GameController gc = NewGameController();
-        GameObject hud = new GameObject("hud");
-        hud.SetActive(false);
-        gc.hud = hud.AddComponent<HudController>();
-        gc.hud.uiGems = hud.AddComponent<UI_Gems>();
-        gc.hud.uiGems.inGameGemCount = hud.AddComponent<TextMeshProUGUI>();
-        gc.goods = new GameObject("goods").AddComponent<Goods>();
-        return gc;
-    }
-
     [Fact]
     public void GemsAreAddedAndRemovedButNotBelowZero()
     {
-        GameController gc = WithGoods();
+        game.goods.AddGem(5);
+        game.goods.RemoveGems(3);
+        Assert.Equal(2, game.goods.Gems);
+        Assert.Equal("2", game.hud.uiGems.inGameGemCount.text);
 
-        gc.goods.AddGem(5);
-        gc.goods.RemoveGems(3);
-        Assert.Equal(2, gc.goods.Gems);
-        Assert.Equal("2", gc.hud.uiGems.inGameGemCount.text);
-
-        gc.goods.RemoveGems(10);
-        Assert.Equal(2, gc.goods.Gems);
+        game.goods.RemoveGems(10);
+        Assert.Equal(2, game.goods.Gems);
 
         // The balance is in the save.
-        Goods reloaded = new GameObject("goods2").AddComponent<Goods>();
-        reloaded.RefreshFromSave();
-        Assert.Equal(2, reloaded.Gems);
+        Start();
+        Assert.Equal(2, game.goods.Gems);
     }
 
     [Fact]
     public void UidIsMadeOnceAndKeptAcrossARestart()
     {
-        string first = NewGameController().uid;
+        string first = game.uid;
         Assert.False(string.IsNullOrEmpty(first));
         Assert.True(GameController.newAcc);
 
-        EngineLoop.Reset();
-        Application.persistentDataPath = dir;
-        GameController again = NewGameController();
+        Start();
 
-        Assert.Equal(first, again.uid);
+        Assert.Equal(first, game.uid);
         Assert.False(GameController.newAcc);
     }
 
     [Fact]
     public void ZoneSaveIsFoundPerSlotAndDeleted()
     {
-        GameController gc = NewGameController();
-        gc.playerSlot = 1;
-        Assert.Equal(-1, gc.CheckSavedZone());
+        game.playerSlot = 1;
+        Assert.Equal(-1, game.CheckSavedZone());
 
-        gc.SaveZone(3);
-        Assert.Equal(3, gc.CheckSavedZone());
-        gc.playerSlot = 2;
-        Assert.Equal(-1, gc.CheckSavedZone());
+        game.SaveZone(3);
+        Assert.Equal(3, game.CheckSavedZone());
+        game.playerSlot = 2;
+        Assert.Equal(-1, game.CheckSavedZone());
 
-        gc.playerSlot = 1;
-        gc.DeleteZoneSave();
-        Assert.Equal(-1, gc.CheckSavedZone());
+        game.playerSlot = 1;
+        game.DeleteZoneSave();
+        Assert.Equal(-1, game.CheckSavedZone());
     }
 
     [Fact]

@@ -74,6 +74,15 @@ public abstract class GameTest : IDisposable
         Assert.True(Inv.AddToInventory(Item(item), quantity));
     }
 
+    /// <summary>A pointer drag: pressed on one slot, moved off it onto a target, released.</summary>
+    protected void Drag(string from, string onto)
+    {
+        Run(from + ".Down");
+        Run(from + ".Exit");
+        Run(onto + ".Enter");
+        Run(from + ".Up");
+    }
+
     /// <summary>The attack button, pressed and let go.</summary>
     protected void Swing()
     {

@@ -1,54 +1,26 @@
-using System;
-using System.IO;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
 /// The inventory rules: stacking and a full inventory, materials across slots, storage stacks and the
 /// save of a character slot.
 /// </summary>
-public class InventoryTests : IDisposable
+public class InventoryTests : GameTest
 {
-    readonly string dir;
-    readonly GameController gc;
     readonly InventoryManager inv;
     readonly ItemAsset wood, hat, sword, coin;
 
+    // At the menu, before any character's items are loaded, with items of small stacks in the item list.
     public InventoryTests()
     {
-        EngineLoop.Reset();
-        dir = Path.Combine(Path.GetTempPath(), "invtests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Application.persistentDataPath = dir;
-
         wood = Item(101, "wood", ItemType.Null, 10);
         hat = Item(102, "hat", ItemType.Hat, 99);
         sword = Item(103, "sword", ItemType.Weapon, 99);
         coin = Item(104, "coin", ItemType.Null, 9999);
-
-        gc = new GameObject("GameController").AddComponent<GameController>();
-        gc.itemList = ScriptableObject.CreateInstance<ItemAssetList>();
-        gc.itemList.items = new[] { wood, hat, sword, coin };
-        gc.itemList.currency = coin;
-        gc.playerSlot = 1;
-        gc.lang = Part<LanguageController>("lang", true);
-        gc.sound = Part<SoundController>("sound", true);
-        gc.social = Part<SocialController>("social", false);
-
-        GameObject hud = new GameObject("hud");
-        hud.SetActive(false);
-        gc.hud = hud.AddComponent<HudController>();
-        gc.hud.inventoryHUD = new GameObject("inventoryHUD");
-        gc.hud.message = Part<UI_Message>("message", true);
-        gc.hud.itemInfo = Part<UI_ItemInfo>("itemInfo", false);
-        gc.hud.inventory = inv = Inventory();
-    }
-
-    public void Dispose()
-    {
-        EngineLoop.Reset();
-        Directory.Delete(dir, true);
+        game.itemList.items = new[] { wood, hat, sword, coin };
+        game.itemList.currency = coin;
+        game.playerSlot = 1;
+        inv = game.hud.inventory;
     }
 
     static ItemAsset Item(int id, string title, ItemType type, int stackSize)
@@ -60,71 +32,6 @@ public class InventoryTests : IDisposable
         item.stackSize = stackSize;
         item.sprite = Sprite.Blank(title);
         return item;
-    }
-
-    // An object with its inspector fields filled, activated (Awake runs) or not.
-    static T Part<T>(string name, bool active) where T : Component
-    {
-        GameObject go = new GameObject(name);
-        go.SetActive(false);
-        T part = go.AddComponent<T>();
-        SceneLoader.Fill(go);
-        go.SetActive(active);
-        return part;
-    }
-
-    static T Child<T>(Component parent) where T : Component
-    {
-        GameObject go = new GameObject(typeof(T).Name);
-        go.transform.SetParent(parent.transform, false);
-        return go.AddComponent<T>();
-    }
-
-    // 25 slots, the 5 hotbar keys, a hat and an armor slot.
-    static InventoryManager Inventory()
-    {
-        GameObject root = new GameObject("inventory");
-        root.SetActive(false);
-        InventoryManager inventory = root.AddComponent<InventoryManager>();
-        SceneLoader.Fill(root);
-        inventory.undiscardable = ScriptableObject.CreateInstance<UndiscardableItemAssetList>();
-        inventory.undiscardable.items = new ItemAsset[0];
-
-        for (int i = 0; i < 25; i++)
-        {
-            Child<UI_InventorySlot>(inventory.inventorySlots).isHotKey = false;
-        }
-        for (int i = 0; i < 5; i++)
-        {
-            Child<UI_InventorySlot>(inventory.hotKeySlots);
-        }
-        Child<UI_EquipementSlot>(inventory.equipmentSlots).slotType = ItemType.Hats;
-        Child<UI_EquipementSlot>(inventory.equipmentSlots).slotType = ItemType.Armor;
-        SceneLoader.Fill(root);
-        root.SetActive(true);
-        return inventory;
-    }
-
-    Storage NewStorage()
-    {
-        GameObject root = new GameObject("storage");
-        root.SetActive(false);
-        Storage storage = root.AddComponent<Storage>();
-        SceneLoader.Fill(root);
-
-        GameObject prefab = new GameObject("chestSlot");
-        prefab.SetActive(false);
-        prefab.AddComponent<UI_ChestSlot>().isStorage = true;
-        SceneLoader.Fill(prefab);
-        storage.storageSlotPrefab = prefab;
-        storage.boxButtons = new Image[6];
-        for (int i = 0; i < 6; i++)
-        {
-            storage.boxButtons[i] = Child<Image>(storage);
-        }
-
-        root.SetActive(true);
-        return gc.hud.storage = storage;
     }
 
     [Fact]
@@ -182,7 +89,7 @@ public class InventoryTests : IDisposable
     [Fact]
     public void ItemsMoveToStorageAndBack()
     {
-        Storage storage = NewStorage();
+        Storage storage = game.hud.storage;
         inv.Load();
         inv.AddToInventory(wood, 5);
 
@@ -222,12 +129,12 @@ public class InventoryTests : IDisposable
         Assert.Equal(2, inv.InventorySlotItemQty(1));
 
         // Another character slot has its own, empty inventory.
-        gc.playerSlot = 2;
+        game.playerSlot = 2;
         inv.Load();
         Assert.False(inv.HaveItems(wood.id, 1));
 
         // Slot 2's items are never saved over slot 1's before slot 1 is loaded again.
-        gc.playerSlot = 1;
+        game.playerSlot = 1;
         inv.AddToInventory(coin, 3);
         inv.Load();
         Assert.True(inv.HaveItems(wood.id, 12));

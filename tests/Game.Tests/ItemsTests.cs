@@ -11,15 +11,6 @@ public class ItemsTests : GameTest
         return Inv.InventorySlotItemId(slot);
     }
 
-    /// <summary>A pointer drag: pressed on one slot, moved off it onto a target, released.</summary>
-    void Drag(string from, string onto)
-    {
-        Run(from + ".Down");
-        Run(from + ".Exit");
-        Run(onto + ".Enter");
-        Run(from + ".Up");
-    }
-
     /// <summary>Takes the item of a hotbar key in hand (the inventory closed), then the switch cools down.</summary>
     void Hold(int key)
     {
@@ -452,8 +443,13 @@ public class ItemsTests : GameTest
         SwingAt(Town<Resource>(2));
         Assert.Contains(Definitions.kNeedBetterEquipement, Screen());
 
-        var tree = Town<Resource>();
+        // The axe is the wrong kind of tool for a rock: the swing takes nothing off it.
+        var rock = Town<Resource>(1);
         Hold(1);
+        SwingAt(rock);
+        Assert.Equal(rock.itemAsset.maxhp, rock.currentHp);
+
+        var tree = Town<Resource>();
         for (int i = 0; i < 3; i++)
         {
             SwingAt(tree);

@@ -109,9 +109,7 @@ public class ShopTests : GameTest
         Assert.Equal(0, Count("apple"));
         Assert.Equal(1, Count("coinCurrency"));
 
-        Run("UI_InventorySlot#1.Down");
-        Run("UI_SellSlot.Enter");
-        Run("UI_InventorySlot#1.Up");
+        Drag("UI_InventorySlot#1", "UI_SellSlot");
         Assert.Equal(Definitions.kCantSellText, Message());
         Assert.Equal(1, Count("woodSword"));
         Assert.Empty(EngineLoop.Errors);

@@ -224,12 +224,8 @@ public class WorldJobsTests : GameTest
 
         // Worn, the antidote ring turns poison away; the leather armor adds 2 HP and blocks a little.
         Run("HudController.ShowInventory true");
-        Run("UI_InventorySlot#6.Down");
-        Run("UI_EquipementSlot#4.Enter");
-        Run("UI_InventorySlot#6.Up");
-        Run("UI_InventorySlot#7.Down");
-        Run("UI_EquipementSlot#2.Enter");
-        Run("UI_InventorySlot#7.Up");
+        Drag("UI_InventorySlot#6", "UI_EquipementSlot#4");
+        Drag("UI_InventorySlot#7", "UI_EquipementSlot#2");
         Run("HudController.ShowInventory true");
         Run("PlayerController.AddStatus Poison");
         Assert.DoesNotContain("[Poison]", Screen());
