@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 
@@ -38,14 +37,14 @@ public static partial class Scene
         Place<LevelTraps>(survival.transform, "piston", "piston", 56);
         Place<InstaFuc>(survival.transform, "pit", "pit", 40);
 
-        // The bat flies and shoots; the turret fires homing missiles; the totem heals; traps are blocks.
+        // The bat flies and shoots; the turret fires homing missiles.
         var bat = AssetLoader.Load<UnitAsset>("bat");
         bat.prefab.GetComponent<Rigidbody2D>().gravityScale = 0;
         bat.prefab.GetComponent<Rigidbody2D>().drag = 2;
         AmmoPrefab(bat.rangeAttack, Definitions.kEnemyMissile);
         var turretItem = AssetLoader.Load<ItemAsset>("missileTurret");
         AmmoPrefab(turretItem.ammo, 0).AddComponent<HomingMissle>();
-        var turret = TrapPrefab(turretItem, typeof(HousingMissle)).GetComponent<HousingMissle>();
+        var turret = turretItem.prefab.GetComponent<HousingMissle>();
         turret.hasTrigger = false;
         turret.ammo = 5;
         turret.offsets = new GameObject[3];
@@ -55,8 +54,6 @@ public static partial class Scene
             turret.offsets[i].transform.SetParent(turret.transform, false);
             turret.offsets[i].transform.localPosition = new Vector3(i - 1, 2, 0);
         }
-        TrapPrefab(AssetLoader.Load<ItemAsset>("healTrap"), typeof(LifeTimeTrap));
-        AssetLoader.Load<ItemAsset>("spikeTrap").prefab.layer = Definitions.kBlockTrap;
 
         var puppy = AssetLoader.Load<ItemAsset>("puppy").prefab.GetComponent<Pet>();
         puppy.unit = AssetLoader.Load<UnitAsset>("puppyUnit");
@@ -92,13 +89,5 @@ public static partial class Scene
         PhotonNetwork.PrefabRegistry[item.name] = go;
         item.prefab = go;
         return go;
-    }
-
-    /// <summary>A placeable trap of the item, on the layer monsters attack.</summary>
-    static GameObject TrapPrefab(ItemAsset item, Type kind)
-    {
-        item.prefab = WorldPrefab(item.name, kind, Definitions.kBlockTrap);
-        item.prefab.GetComponent<Objects>().itemAsset = item;
-        return item.prefab;
     }
 }

@@ -130,6 +130,9 @@ public static partial class Scene
         { "gem", typeof(GemItemDrop) }, { "tree", typeof(Resource) }, { "rock", typeof(Resource) }, { "ironRock", typeof(Resource) },
         { "spikeTrap", typeof(Trap) }, { "workbench", typeof(WorkStationTrap) }, { "furnace", typeof(Furnace) },
         { "hatchery", typeof(EggHatcher) }, { "lockedChest", typeof(LockedChest) }, { "adChest", typeof(AdChest) }, { "puppy", typeof(Pet) },
+        { "missileTurret", typeof(HousingMissle) }, { "healTrap", typeof(LifeTimeTrap) },
+        // Shots are made with what fires them (Scene.World.cs).
+        { "batShot", typeof(Ammo) }, { "missile", typeof(Ammo) },
     };
 
     /// <summary>The enemy kind of each unit.</summary>
@@ -147,7 +150,11 @@ public static partial class Scene
             Type kind;
             if (item.prefab != null) continue;
             if (!itemObjects.TryGetValue(item.name, out kind)) kind = typeof(ItemDrop);
-            item.prefab = WorldPrefab(item.name, kind, kind == typeof(ItemDrop) || kind == typeof(GemItemDrop) ? 0 : 8);
+            if (kind == typeof(Ammo)) continue;
+            // Pickups on the default layer, traps (but the workbench) on the layer monsters attack, the rest interactable.
+            int layer = kind == typeof(ItemDrop) || kind == typeof(GemItemDrop) ? 0
+                : typeof(Trap).IsAssignableFrom(kind) && kind != typeof(WorkStationTrap) ? Definitions.kBlockTrap : Definitions.kInteractableLayer;
+            item.prefab = WorldPrefab(item.name, kind, layer);
             if (kind == typeof(Pet)) item.prefab.GetComponent<Pet>().itemAsset = item;
             else item.prefab.GetComponent<Objects>().itemAsset = item;
         }
@@ -290,7 +297,7 @@ public static partial class Scene
         Prefab(player);
         Array(controller, "legSprites", 2);
         Array(controller, "armSprites", 2);
-        Get<WeaponTrigger>(player.GetComponent<PlayerController>(), "weaponTrigger").transform.localPosition = new Vector3(0.5f, 0, 0);
+        Get<WeaponTrigger>(controller, "weaponTrigger").transform.localPosition = new Vector3(0.5f, 0, 0);
         return player;
     }
 
