@@ -23,11 +23,9 @@ public static partial class Scene
         string[] ready = { "readyContinue", "Continue", "readySingle", "New Single Player", "readyMulti", "New Multiplayer" };
         for (int i = 0; i < ready.Length; i += 2)
         {
-            var label = new UnityEngine.GameObject("label").AddComponent<TMPro.TextMeshProUGUI>();
             var button = Get<UnityEngine.GameObject>(game.hud.menu, ready[i]);
             Under(Get<UnityEngine.GameObject>(game.hud.menu, "readyScreen"), button);
-            label.transform.SetParent(button.transform, false);
-            label.text = ready[i + 1];
+            OptionLabel(button.transform, "label", ready[i + 1]);
         }
 
         // The introduction's speaker: only its name and talking head are read, so it stays out of the world.

@@ -451,17 +451,29 @@ public class InventoryManager : MonoBehaviour
 
 	#region Drops from an inventory slot
 	/// <summary>
+	/// Dropped on the trash with something in it; an undiscardable item is refused with a message.
+	/// </summary>
+	bool Trashable(ItemAsset asset)
+	{
+		if (hoveringOverSlotIndex != TRASH || asset == null)
+		{
+			return false;
+		}
+		if (Undiscardable(asset))
+		{
+			GameController.instance.hud.message.Show(Definitions.kCantDropText, true);
+			return false;
+		}
+		return true;
+	}
+
+	/// <summary>
 	/// Dropped on the trash: the stack is destroyed, unless it is undiscardable.
 	/// </summary>
 	public bool IsTrashingItem(int slot)
 	{
-		if (hoveringOverSlotIndex != TRASH || items[slot].asset == null)
+		if (!Trashable(items[slot].asset))
 		{
-			return false;
-		}
-		if (Undiscardable(items[slot].asset))
-		{
-			GameController.instance.hud.message.Show(Definitions.kCantDropText, true);
 			return false;
 		}
 
@@ -727,13 +739,8 @@ public class InventoryManager : MonoBehaviour
 	public bool IsTrashingItemFromEquip(int slot)
 	{
 		UI_EquipementSlot equip = equipment[slot];
-		if (hoveringOverSlotIndex != TRASH || equip.InventoryItem.asset == null)
+		if (!Trashable(equip.InventoryItem.asset))
 		{
-			return false;
-		}
-		if (Undiscardable(equip.InventoryItem.asset))
-		{
-			GameController.instance.hud.message.Show(Definitions.kCantDropText, true);
 			return false;
 		}
 
@@ -754,13 +761,8 @@ public class InventoryManager : MonoBehaviour
 	public bool IsTrashingItemFromStorage(int slot)
 	{
 		Storage storage = GameController.instance.hud.storage;
-		if (hoveringOverSlotIndex != TRASH || storage.Items(slot).asset == null)
+		if (!Trashable(storage.Items(slot).asset))
 		{
-			return false;
-		}
-		if (Undiscardable(storage.Items(slot).asset))
-		{
-			GameController.instance.hud.message.Show(Definitions.kCantDropText, true);
 			return false;
 		}
 
