@@ -9,7 +9,8 @@ using UnityEngine;
 /// <summary>
 /// The typed commands of the host: "Type.Method args" or "Type#n.Method args" calls a public method on
 /// the first (n-th) active component of that type, as a button's OnClick would; "wait SECONDS" runs the
-/// clock; "screen" prints every active text; "click PATH" clicks a button; "quit" pauses the app and asks it to quit.
+/// clock; "screen" prints every active text; "click PATH" clicks a button; "pointer on|off" says whether the pointer is
+/// over the UI when a drag is released; "quit" pauses the app and asks it to quit.
 /// </summary>
 public static class Commands
 {
@@ -23,6 +24,7 @@ public static class Commands
             // The app leaves the screen before it ends, as a phone's would (the game saves on pause).
             if (words[0] == "quit") { EngineLoop.Broadcast("OnApplicationPause", true); Application.Quit(); return ""; }
             if (words[0] == "click") return Click(words.Length > 1 ? words[1] : "");
+            if (words[0] == "pointer") { UnityEngine.EventSystems.EventSystem.PointerOverGameObject = words.Length < 2 || words[1] != "off"; return ""; }
             if (words[0] == "wait")
             {
                 float seconds;
@@ -61,10 +63,12 @@ public static class Commands
         foreach (MethodInfo m in type.GetMethods(BindingFlags.Public | BindingFlags.Instance).Where(x => x.Name == methodName))
         {
             ParameterInfo[] ps = m.GetParameters();
-            if (ps.Length != args.Length) continue;
+            // A method's only string parameter takes the rest of the line, spaces and all.
+            string[] a = args.Length > 0 && ps.Length == 1 && ps[0].ParameterType == typeof(string) ? new[] { argText } : args;
+            if (ps.Length != a.Length) continue;
             object[] values = new object[ps.Length];
             bool ok = true;
-            for (int i = 0; i < ps.Length && ok; i++) ok = Convert(args[i], ps[i].ParameterType, out values[i]);
+            for (int i = 0; i < ps.Length && ok; i++) ok = Convert(a[i], ps[i].ParameterType, out values[i]);
             if (!ok) continue;
             object r = m.Invoke(found[n - 1], values);
             return m.ReturnType == typeof(void) ? "" : "-> " + r;

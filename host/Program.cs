@@ -17,7 +17,7 @@ public static class Program
         Directory.CreateDirectory(folder);
         Application.persistentDataPath = Path.GetFullPath(folder);
         Scene.Build();
-        Console.WriteLine("Game started. Commands: Type.Method [args], Type#n.Method [args], wait SECONDS, screen, quit.");
+        Console.WriteLine("Game started. Commands: Type.Method [args], Type#n.Method [args], wait SECONDS, screen, click PATH, pointer on|off, quit.");
         string line;
         while (!Application.quitRequested && (line = Console.ReadLine()) != null)
         {

@@ -1,4 +1,7 @@
-/// <summary>The menu area's scene parts: the prompts' buttons, the ready screen's labels and the tutorial's speaker.</summary>
+using UnityEngine;
+
+/// <summary>The menu area's scene parts: the prompts' buttons, the ready screen's labels, the room's lists and private toggle,
+/// and the tutorial's speaker.</summary>
 public static partial class Scene
 {
     static partial void MenuParts(GameController game)
@@ -27,6 +30,13 @@ public static partial class Scene
             Under(Get<UnityEngine.GameObject>(game.hud.menu, "readyScreen"), button);
             OptionLabel(button.transform, "label", ready[i + 1]);
         }
+
+        // The room's and the friends' lists sit in their panels; the master's private toggle shows its label.
+        Under(Get<GameObject>(game.hud.menu, "multiplayerMenu"), Get<Transform>(game.hud.menu, "multiplayerRoomList"));
+        Under(Get<GameObject>(game.hud.menu, "friendsContainer"), Get<Transform>(game.hud.menu, "friendsList"));
+        var toggle = Get<GameObject>(game.hud.menu, "privateToggle");
+        toggle.AddComponent<UI_PrivateToggle>();
+        SceneLoader.Fill(toggle);
 
         // The introduction's speaker: only its name and talking head are read, so it stays out of the world.
         Share(game.tutorial, "milk", Npc(prefabs, typeof(Npc), "Milk", 0));

@@ -35,6 +35,9 @@ public static partial class Scene
         adChest.textMesh.transform.SetParent(adChest.text.transform, false);
         adChest.gameObject.AddComponent<Animator>();
 
+        // The main menu offers an ad for gems.
+        Under(Get<GameObject>(hud.menu, "mainMenu"), hud.adForGemButton);
+
         // The rewarded-ad service the game finds by type.
         var ads = new GameObject("AdManager");
         ads.transform.SetParent(game.transform, false);

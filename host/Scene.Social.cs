@@ -22,9 +22,15 @@ public static partial class Scene
         Share(indicator, "player", null);
         Share(indicator, "target", null);
 
-        // The trade stalls: node 0 is the local player's own.
+        // The trade stalls, standing in town right of the hatchery: node 0 is the local player's own.
         var trade = Get<TradeController>(game.networkManager, "trade");
         Array(trade, "nodes", 4);
+        for (int i = 0; i < trade.nodes.Length; i++)
+        {
+            trade.nodes[i].transform.position = game.town.transform.position + new Vector3(46 + 2 * i, 0, 0);
+            trade.nodes[i].gameObject.layer = Definitions.kInteractableLayer;
+            trade.nodes[i].gameObject.AddComponent<BoxCollider2D>().isTrigger = true;
+        }
         Share(game, "myTradeNode", trade.nodes[0]);
     }
 }

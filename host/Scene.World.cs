@@ -4,7 +4,7 @@ using UnityEngine;
 /// <summary>
 /// What the world jobs need in the scene: the arena's spawn points, the survival zone laid where the
 /// game expects it with its hazards, the bullets and missiles, the turret and the healing totem, the
-/// flying bat, the pet, the background, the player's death effect and resurrect marker, the story wall's tool and the game-over rewards.
+/// flying bat, the pet, the background, the player's death effect and resurrect marker, the town's sign, the story wall's tool and the game-over rewards.
 /// </summary>
 public static partial class Scene
 {
@@ -72,6 +72,8 @@ public static partial class Scene
         var marker = Get<GameObject>(player, "ressurectObject");
         marker.layer = Definitions.kInteractableLayer;
         marker.AddComponent<BoxCollider2D>().isTrigger = true;
+        // A sign by the town's entry says one of its lines to a player walking in.
+        Place<DialogTrigger>(game.town.transform, "sign", "sign", 4).dialogs = new[] { "dialog.town1", "dialog.town2" };
         game.town.GetComponentInChildren<WallToHouseEvent>(true).itemAsset = AssetLoader.Load<ItemAsset>("ironPickaxe");
         game.hud.gameover.rewards = new[] { "key", "combineScroll", "steelSword" }.Select(n => AssetLoader.Load<ItemAsset>(n)).ToArray();
     }

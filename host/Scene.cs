@@ -29,8 +29,8 @@ public static partial class Scene
         SceneLoader.Fill(root);
         Wire(game);
         root.SetActive(true);
-        // The scene holds these screens active; HudController's Awake hides them once they are awake.
-        foreach (GameObject screen in new[] { game.hud.gameHUD, game.hud.inventoryHUD })
+        // The scene holds these screens active; HudController's and UI_Menu's Awake hide them once they are awake.
+        foreach (GameObject screen in new[] { game.hud.gameHUD, game.hud.inventoryHUD, game.hud.characterCreate.gameObject })
         {
             screen.SetActive(true);
             screen.SetActive(false);
@@ -45,7 +45,7 @@ public static partial class Scene
         Share(game.server, "photonView", game.server.gameObject.AddComponent<PhotonView>());
         // The game HUD and the inventory screen hold their panels; HudController switches the two.
         Under(hud.gameHUD, hud.inventory.hotKeySlots, hud.stamina, hud.hp, hud.mp, hud.clock, hud.status, hud.attackButton, hud.chat,
-            hud.freeSpinButton, hud.suicideButton, hud.adForGemButton, hud.playerListButton, hud.disconnectButton);
+            hud.freeSpinButton, hud.suicideButton, hud.playerListButton, hud.disconnectButton);
         Under(hud.inventoryHUD, hud.inventory, hud.crafting, hud.storage, hud.combine, hud.sellScreen, hud.shop,
             hud.charInfo, hud.workbench, hud.trade, hud.menuItems);
         Under(hud.gameUI, hud.gameHUD, hud.inventoryHUD);

@@ -165,6 +165,17 @@ public class NetworkManager : MonoBehaviour
         trade.PlayerLeft(player);
     }
 
+    /// <summary>Another player's published offer changed: its stall shows it, or empties (id -1).</summary>
+    void OnPhotonPlayerPropertiesChanged(object[] playerAndUpdatedProps)
+    {
+        PhotonPlayer player = (PhotonPlayer)playerAndUpdatedProps[0];
+        Hashtable props = (Hashtable)playerAndUpdatedProps[1];
+        if (player.isLocal || !props.ContainsKey(TradeNode.kTradeId)) return;
+        int id = (int)props[TradeNode.kTradeId];
+        if (id == -1) trade.FindAndClear(player);
+        else trade.FindAndLoad(player, id, (int)props[TradeNode.kTradePrice], (int)props[TradeNode.kTradeQty]);
+    }
+
     void OnUpdatedFriendList()
     {
         GameController.instance.hud.menu.ShowFriendsList(PhotonNetwork.Friends);

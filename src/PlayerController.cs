@@ -591,6 +591,12 @@ public class PlayerController : MonoBehaviour
                 Timing.RunCoroutine(_AttackCoolDown(), "_AttackCoolDown");
                 SummonPet();
             }
+            else if(weapon != null && weapon.type == ItemType.characterCard)
+            {
+                Timing.KillCoroutines("_AttackCoolDown");
+                Timing.RunCoroutine(_AttackCoolDown(), "_AttackCoolDown");
+                UseEquippedCard();
+            }
             else 
             {
                 SwingAttack(true);
@@ -676,6 +682,13 @@ public class PlayerController : MonoBehaviour
         GameController.instance.hud.ShowComboBook(weapon.bookTier);
         GameController.instance.hud.combine.SetCombineListTitle(weapon.Title);
         GameController.instance.sound.PlaySfx(weapon.usedSound);
+    }
+
+    void UseEquippedCard()
+    {
+        GameController.instance.hud.characterCreate.UnlockCharacter(weapon.character);
+        GameController.instance.hud.message.Show(GameController.instance.lang.Translate(Definitions.kUnlockedCharacter).Replace("%s", weapon.character.Title), false);
+        GameController.instance.hud.inventory.UseEquipped();
     }
 
     #region CoolDowns

@@ -175,6 +175,14 @@ public class ServerController : MonoBehaviour
 	}
 	#endregion
 	
+	/// <summary>Another player bought this player's stall: the price is paid and the stall empties.</summary>
+	[PunRPC]
+	void RpcTradeSold(int price)
+	{
+		GameController.instance.hud.inventory.AddToInventory(GameController.instance.coinCurrency, price);
+		GameController.instance.myTradeNode.LoadItem(-1, 0, 0);
+	}
+
 	[PunRPC]
 	void RpcRemoveItemFromStore(int slotid)
 	{

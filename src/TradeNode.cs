@@ -5,13 +5,13 @@ using Hashtable = ExitGames.Client.Photon.Hashtable;
 /// <summary>
 /// A trade stall: which player owns it and the item, quantity and price it offers (item id -1: none).
 /// The local player's offer is published in its player properties (tradeId, tradeQty, tradePrice);
-/// other players' stalls are loaded from theirs.
+/// other players' stalls are loaded from theirs. The player's swing reaches a stall as a world object.
 /// </summary>
-public class TradeNode : MonoBehaviour {
+public class TradeNode : Objects {
 
-	private const string kTradeId = "tradeId";
-	private const string kTradeQty = "tradeQty";
-	private const string kTradePrice = "tradePrice";
+	public const string kTradeId = "tradeId";
+	public const string kTradeQty = "tradeQty";
+	public const string kTradePrice = "tradePrice";
 
 	public SpriteRenderer itemSprite;
 	public TextMeshPro nameText;
@@ -66,6 +66,29 @@ public class TradeNode : MonoBehaviour {
 			LoadNetworkItem(-1, 0, 0);
 		} else {
 			LoadNetworkItem((int)id, (int)owner.customProperties[kTradeQty], (int)owner.customProperties[kTradePrice]);
+		}
+	}
+
+	/// <summary>
+	/// A swing at a stall with an offer: the owner takes the items back; another player buys them for
+	/// the price in coins, and the owner is paid through an RPC.
+	/// </summary>
+	public override void Interact(ItemAsset item) {
+		if (Empty) {
+			return;
+		}
+		GameController game = GameController.instance;
+		bool mine = this == game.myTradeNode;
+		if (!mine && !game.hud.inventory.HaveItems(game.coinCurrency.id, price)) {
+			game.hud.message.Show(Definitions.kNotEnoughtCoins, true);
+		} else if (!game.hud.inventory.AddToInventory(game.itemList.Item(itemId), quantity)) {
+			game.hud.message.Show(Definitions.kInventoryFullText, true);
+		} else if (mine) {
+			LoadItem(-1, 0, 0);
+		} else {
+			game.hud.inventory.RemoveItems(game.coinCurrency.id, price);
+			game.server.photonView.RPC("RpcTradeSold", owner, price);
+			LoadNetworkItem(-1, 0, 0);
 		}
 	}
 

@@ -21,7 +21,8 @@ public class PhotonPlayer
     public object TagObject { get; set; }
     public Hashtable customProperties { get; } = new Hashtable();
 
-    /// <summary>Merges the entries into customProperties; a null value removes its key.</summary>
+    /// <summary>Merges the entries into customProperties (a null value removes its key); in a room, the
+    /// room's players are told (OnPhotonPlayerPropertiesChanged with this player and the entries).</summary>
     public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
     {
         if (propertiesToSet == null) return;
@@ -30,6 +31,7 @@ public class PhotonPlayer
             if (entry.Value == null) customProperties.Remove(entry.Key);
             else customProperties[entry.Key] = entry.Value;
         }
+        if (PhotonNetwork.inRoom) UnityEngine.EngineLoop.Broadcast("OnPhotonPlayerPropertiesChanged", new object[] { new object[] { this, propertiesToSet } });
     }
 
     public override string ToString() { return "#" + ID + " '" + name + "'"; }

@@ -1,6 +1,6 @@
 // Stand-in for Unity's platform services: PlayerPrefs, Application, SystemInfo, Screen, Input, Resources,
-// WWW/WWWForm, AndroidJavaObject, Debug (the engine can't be had here). A desktop host: no network,
-// no Android.
+// WWW/WWWForm, AndroidJavaObject, Debug (the engine can't be had here). A desktop host: no network;
+// the Android device's Java objects keep what is called on them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -156,13 +156,16 @@ namespace UnityEngine
         public void AddBinaryData(string fieldName, byte[] contents, string fileName = null, string mimeType = null) { fields[fieldName] = contents; }
     }
 
-    /// <summary>Not Android here: constructing one throws.</summary>
+    /// <summary>A Java object of the device: what is called on it is kept in Calls (object, method, arguments)
+    /// and answered with nothing (the default value); a static field answers its own name (a string, or an object of that name).</summary>
     public class AndroidJavaObject : IDisposable
     {
-        public AndroidJavaObject(string className, params object[] args) { throw new NotSupportedException("Android only: " + className); }
-        public T Call<T>(string methodName, params object[] args) { throw new NotSupportedException("Android only"); }
-        public void Call(string methodName, params object[] args) { throw new NotSupportedException("Android only"); }
-        public T GetStatic<T>(string fieldName) { throw new NotSupportedException("Android only"); }
+        public static readonly List<Tuple<AndroidJavaObject, string, object[]>> Calls = new List<Tuple<AndroidJavaObject, string, object[]>>();
+        public readonly string className;
+        public AndroidJavaObject(string className, params object[] args) { this.className = className; }
+        public T Call<T>(string methodName, params object[] args) { Call(methodName, args); return default(T); }
+        public void Call(string methodName, params object[] args) { Calls.Add(Tuple.Create(this, methodName, args)); }
+        public T GetStatic<T>(string fieldName) { return (T)(typeof(T) == typeof(string) ? fieldName : (object)new AndroidJavaObject(fieldName)); }
         public void Dispose() { }
     }
 
@@ -189,6 +192,7 @@ namespace UnityEngine
             Analytics.Analytics.Events.Clear();
             Social.ResetRecords();
             EventSystems.EventSystem.PointerOverGameObject = true;
+            AndroidJavaObject.Calls.Clear();
         }
     }
 }

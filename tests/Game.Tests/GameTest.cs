@@ -90,6 +90,15 @@ public abstract class GameTest : IDisposable
         Run("ActionButton.Up");
     }
 
+    /// <summary>The player stands just left of the thing, facing it, and swings.</summary>
+    protected void SwingAt(Component thing)
+    {
+        game.player.transform.position = thing.transform.position - new Vector3(0.5f, 0, 0);
+        Run("wait 0.1");
+        Run("PlayerController.Attack");
+        Run("wait 0.5");
+    }
+
     /// <summary>From town into the survival zone, its portal opened at the gatekeeper.</summary>
     protected void EnterSurvival()
     {

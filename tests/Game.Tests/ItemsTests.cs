@@ -1,6 +1,5 @@
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 /// <summary>J09–J21 (shared/jobs.md): the items, driven as a player would from the host.</summary>
@@ -18,15 +17,6 @@ public class ItemsTests : GameTest
         Run("UI_InventorySlot#" + (key + 1) + ".Down");
         Run("UI_InventorySlot#" + (key + 1) + ".Up");
         Run("wait 1");
-    }
-
-    /// <summary>The player stands just left of the thing, facing it, and swings.</summary>
-    void SwingAt(Component thing)
-    {
-        game.player.transform.position = thing.transform.position - new Vector3(0.5f, 0, 0);
-        Run("wait 0.1");
-        Run("PlayerController.Attack");
-        Run("wait 0.5");
     }
 
     /// <summary>Seeds the random draw so that the next roll of 0..100 is under the rate or not.</summary>
@@ -58,12 +48,6 @@ public class ItemsTests : GameTest
     int FreshDrops()
     {
         return ActiveDrops().Count(d => !d.GetComponent<Collider2D>().enabled);
-    }
-
-    public override void Dispose()
-    {
-        EventSystem.PointerOverGameObject = true;
-        base.Dispose();
     }
 
     [Fact]
@@ -98,7 +82,7 @@ public class ItemsTests : GameTest
         Assert.Equal(30, Id(0));
 
         // Released off the panels onto nothing: the item goes back to its slot.
-        EventSystem.PointerOverGameObject = false;
+        Run("pointer off");
         Run("UI_InventorySlot#1.Down");
         Run("UI_InventorySlot#1.Exit");
         Run("UI_InventorySlot#1.Up");
@@ -349,13 +333,19 @@ public class ItemsTests : GameTest
         SwingAt(hatchery);
         Assert.Contains("You need Monster Egg", Screen());
 
-        Give("monsterEgg");
+        // Two eggs: with these seeded draws the first hatches a puppy, the second raw meat.
+        rds.RDSRandom.Seed(3);
+        Give("monsterEgg", 2);
         Hold(4);
+        SwingAt(hatchery);
+        Run("wait 61");
+        SwingAt(hatchery);
+        Assert.True(Inv.HaveItems(Item("puppy").id, 1));
         SwingAt(hatchery);
         Assert.False(Inv.HaveItems(Item("monsterEgg").id, 1));
         Run("wait 61");
         SwingAt(hatchery);
-        Assert.True(Inv.HaveItems(Item("puppy").id, 1));
+        Assert.True(Inv.HaveItems(Item("rawMeat").id, 1));
         Assert.Empty(EngineLoop.Errors);
     }
 

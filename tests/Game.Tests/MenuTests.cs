@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -19,6 +20,24 @@ public class MenuTests : GameTest
             Assert.Equal("eu", PlayerPrefs.GetString("PUNCloudBestRegion"));
             Assert.False(PhotonNetwork.connected);
             Assert.Contains(Commands.ActiveComponents(typeof(Transform)), t => t.name == "mainMenu");
+
+            // Past the check (tests only): the lobby's panel and a private room of one, whose master may make it public.
+            Run("UI_Menu.CharacterSelect");
+            Run("UI_CharacterSlot.Select");
+            Run("UI_CharacterCreate.Create");
+            ((GameObject)typeof(UI_Menu).GetField("multiplayerMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.hud.menu)).SetActive(true);
+            game.networkManager.Multiplayer();
+            Run("wait 0.1");
+            Run("UI_Menu.CreatePrivate");
+            Run("wait 0.1");
+            Assert.Contains("privateToggle/text: Private", Screen());
+            Run("UI_PrivateToggle.Toggle");
+            Assert.True(PhotonNetwork.room.visible);
+            Assert.Contains("privateToggle/text: Public", Screen());
+            // The room's rows go with their panel.
+            Assert.Contains("multiplayerMenu/multiplayerRoomList/playerListPrefab(Clone)", Screen());
+            Run("UI_Menu.MainMenu");
+            Assert.DoesNotContain("playerListPrefab(Clone)", Screen());
             Assert.Empty(EngineLoop.Errors);
         }
         finally
@@ -51,16 +70,38 @@ public class MenuTests : GameTest
         Run("UI_CharacterCreate.BuyCharacter");
         Assert.Equal(10, game.goods.Gems);
         Assert.Contains("characterCreate/gemText: 10", Screen());
-        Assert.DoesNotContain("buyCost", Screen());
+        ElfCreatedAfterRestart();
+        Assert.Equal(10, game.goods.Gems);
+    }
 
+    [Fact]
+    public void ACharacterCardUsedUnlocksItsRaceForGood()
+    {
+        NewGame();
+        Start();
+        Continue();
+        Give("elfCard");
+        Run("UI_InventorySlot#5.Enter");
+        Run("UI_InventorySlot#5.Down");
+        Run("UI_InventorySlot#5.Up");
+        Run("wait 1");
+        Swing();
+        Assert.Contains("Unlocked Character - Elf", Screen());
+        Assert.Equal(-1, Inv.InventorySlotItemId(4));
+        ElfCreatedAfterRestart();
+    }
+
+    /// <summary>After a restart the elf shows unlocked, with no price, and a second character is made an elf.</summary>
+    void ElfCreatedAfterRestart()
+    {
         Start();
         Run("UI_Menu.CharacterSelect");
         Run("UI_CharacterSlot#2.Select");
         Run("UI_ChracterCreateItem.Right");
         Assert.DoesNotContain("race/desc: ???", Screen());
+        Assert.DoesNotContain("buyCost", Screen());
         Run("UI_CharacterCreate.Create");
         Assert.Equal(1, ES2.Load<Character>(Definitions.m_CharacterSavePath + "&tag=char_1").race);
-        Assert.Equal(10, game.goods.Gems);
         Assert.Empty(EngineLoop.Errors);
     }
 

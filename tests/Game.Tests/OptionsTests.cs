@@ -155,9 +155,16 @@ public class OptionsTests : GameTest
         try
         {
             NewGame();
+            string store = "https://play.google.com/store/apps/details?id=" + Application.bundleIdentifier;
             Run("SocialController.PostFacebook");
-            Assert.Equal("https://play.google.com/store/apps/details?id=" + Application.bundleIdentifier, FB.LastShare.ContentURL.ToString());
+            Assert.Equal(store, FB.LastShare.ContentURL.ToString());
             Assert.Equal("Super multiplayer survival fun!", FB.LastShare.ContentDescription);
+            // By message: the activity starts a share intent with the share text and the store link.
+            Run("SocialController.ShareOthers");
+            var start = AndroidJavaObject.Calls.Single(c => c.Item2 == "startActivity");
+            Assert.Equal("currentActivity", start.Item1.className);
+            Assert.Contains(AndroidJavaObject.Calls, c => c.Item1 == start.Item3[0] && c.Item2 == "putExtra"
+                && (string)c.Item3[0] == "EXTRA_TEXT" && (string)c.Item3[1] == Definitions.kShareTextText + " - " + store);
 
             Run("PlayerController.Suicide");
             Run("wait 0.2");

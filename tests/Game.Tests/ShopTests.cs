@@ -205,7 +205,7 @@ public class ShopTests : GameTest
 
         ServerAnswered();
         Run("UI_Menu.MainMenu");
-        Assert.True(game.hud.adForGemButton.activeSelf);
+        Assert.True(game.hud.adForGemButton.activeInHierarchy);
         Run("AdPromoController.WatchAdForGems");
         Run("wait 1");
         Assert.Equal(2, game.goods.Gems);

@@ -25,15 +25,15 @@ public class SocialTests : GameTest
         NewGame("Hero");
         Run("UI_Chat.Show true");
         Run("UI_Chat.HideActions false");
-        Run("InputField.set_text hello");
+        Run("InputField.set_text hello there");
         Run("UI_Chat.ChatMessage");
         Run("UI_Chat.ChatMessage");
         Assert.Equal("", game.hud.chat.input.text);
-        Assert.Equal(1, Count(Screen(), "chat/mainContainer/list/messagePrefab(Clone)/text: Hero: hello"));
-        Run("wait 11.5");
-        Assert.Contains("Hero: hello", Screen());
+        Assert.Equal(1, Count(Screen(), "chat/mainContainer/list/messagePrefab(Clone)/text: Hero: hello there"));
+        Run("wait 12.5");
+        Assert.Contains("Hero: hello there", Screen());
         Run("wait 1");
-        Assert.DoesNotContain("Hero: hello", Screen());
+        Assert.DoesNotContain("Hero: hello there", Screen());
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -93,6 +93,9 @@ public class SocialTests : GameTest
         Run("click yesNoPrompt/yesButton");
         Assert.Equal(new[] { "kim2" }, game.friends.Friends());
         Assert.Single(Commands.ActiveComponents(typeof(UI_FriendListItem)));
+        // The rows go with their panel.
+        Run("UI_Menu.HideFriendsList");
+        Assert.Empty(Commands.ActiveComponents(typeof(UI_FriendListItem)));
 
         Run("FriendsController.Clear");
         Run("click yesNoPrompt/noButton");
@@ -197,6 +200,46 @@ public class SocialTests : GameTest
         Run("UI_Trade.Accept");
         Assert.Contains("There is already a trade.", Screen());
         Assert.Equal(30, Inv.InventorySlotItemId(0));
+
+        // The owner's swing takes the offer back, once the items fit.
+        Run("HudController.ShowInventory false");
+        Give("axe", 21);
+        SwingAt(game.myTradeNode);
+        Assert.Contains(Definitions.kInventoryFullText, Screen());
+        Assert.False(game.myTradeNode.Empty);
+        Inv.RemoveItems(Item("axe").id, 21);
+        SwingAt(game.myTradeNode);
+        Assert.True(game.myTradeNode.Empty);
+        Assert.Equal(-1, PhotonNetwork.player.customProperties["tradeId"]);
+
+        // Sam's stall follows his offer; his price in coins buys it, too few coins buy nothing.
+        PhotonPlayer sam = InRoom(new PhotonPlayer(), "Sam", "sam1", 1);
+        TradeController trade = game.networkManager.GetComponentInChildren<TradeController>();
+        trade.PlayerJoin(sam);
+        sam.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "tradeId", 50 }, { "tradeQty", 3 }, { "tradePrice", 25 } });
+        Assert.Equal("3 x 25<sprite=4>", trade.nodes[2].priceText.text);
+        Give("coinCurrency", 24);
+        SwingAt(trade.nodes[2]);
+        Assert.Contains(Definitions.kNotEnoughtCoins, Screen());
+        Assert.True(Inv.HaveItems(1, 24) && !Inv.HaveItems(50, 2));
+        Give("coinCurrency");
+        SwingAt(trade.nodes[2]);
+        Assert.False(Inv.HaveItems(1, 1));
+        Assert.True(Inv.HaveItems(50, 4));
+        Assert.True(trade.nodes[2].Empty);
+        sam.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "tradeId", 50 }, { "tradeQty", 1 }, { "tradePrice", 5 } });
+        sam.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "tradeId", -1 } });
+        Assert.True(trade.nodes[2].Empty);
+
+        // A buyer's RPC pays this player, whose stall then empties for everyone.
+        Run("HudController.ShowTrade");
+        Pick(Inv.SlotIndexWithItemQuantity(50, 1) + 1);
+        Run("UI_Trade.AddPrice 24");
+        Run("UI_Trade.Accept");
+        game.server.photonView.RPC("RpcTradeSold", PhotonNetwork.player, 25);
+        Assert.True(Inv.HaveItems(1, 25));
+        Assert.True(game.myTradeNode.Empty);
+        Assert.Equal(-1, PhotonNetwork.player.customProperties["tradeId"]);
         Assert.Empty(EngineLoop.Errors);
     }
 

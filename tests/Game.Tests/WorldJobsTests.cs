@@ -551,8 +551,12 @@ public class WorldJobsTests : GameTest
         ItemAsset wood = Item("wood"), axe = Item("axe");
         Inv.AddToInventory(Item("ironPickaxe"), 1);
 
-        // The Merchant (at 8) tells his quest, typed out with his talking head.
+        // On the way the sign (at 4) says one of its two lines (both start "The ").
+        Assert.DoesNotContain("town/sign/text", Screen());
         Walk("Right", 1.9f);
+        Assert.Contains("town/sign/text: The ", Screen());
+
+        // The Merchant (at 8) tells his quest, typed out with his talking head.
         Swing();
         Run("wait 0.6");
         Assert.Contains("conversation/mainContainer/npcName: Merchant", Screen());
