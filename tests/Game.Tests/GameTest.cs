@@ -90,6 +90,20 @@ public abstract class GameTest : IDisposable
         Run("ActionButton.Up");
     }
 
+    /// <summary>The n-th active inventory slot (hotbar first), pointed at and pressed: it holds or picks the item.</summary>
+    protected void Pick(int slot)
+    {
+        Run("UI_InventorySlot#" + slot + ".Enter");
+        Run("UI_InventorySlot#" + slot + ".Down");
+        Run("UI_InventorySlot#" + slot + ".Up");
+    }
+
+    /// <summary>A field of the scene's object, as the inspector holds it (private ones too).</summary>
+    protected static T Field<T>(object target, string name)
+    {
+        return (T)target.GetType().GetField(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public).GetValue(target);
+    }
+
     /// <summary>The player stands just left of the thing, facing it, and swings.</summary>
     protected void SwingAt(Component thing)
     {

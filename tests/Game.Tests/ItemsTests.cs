@@ -13,9 +13,7 @@ public class ItemsTests : GameTest
     /// <summary>Takes the item of a hotbar key in hand (the inventory closed), then the switch cools down.</summary>
     void Hold(int key)
     {
-        Run("UI_InventorySlot#" + (key + 1) + ".Enter");
-        Run("UI_InventorySlot#" + (key + 1) + ".Down");
-        Run("UI_InventorySlot#" + (key + 1) + ".Up");
+        Pick(key + 1);
         Run("wait 1");
     }
 

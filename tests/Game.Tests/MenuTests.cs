@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -25,7 +24,7 @@ public class MenuTests : GameTest
             Run("UI_Menu.CharacterSelect");
             Run("UI_CharacterSlot.Select");
             Run("UI_CharacterCreate.Create");
-            ((GameObject)typeof(UI_Menu).GetField("multiplayerMenu", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game.hud.menu)).SetActive(true);
+            Field<GameObject>(game.hud.menu, "multiplayerMenu").SetActive(true);
             game.networkManager.Multiplayer();
             Run("wait 0.1");
             Run("UI_Menu.CreatePrivate");
@@ -81,9 +80,7 @@ public class MenuTests : GameTest
         Start();
         Continue();
         Give("elfCard");
-        Run("UI_InventorySlot#5.Enter");
-        Run("UI_InventorySlot#5.Down");
-        Run("UI_InventorySlot#5.Up");
+        Pick(5);
         Run("wait 1");
         Swing();
         Assert.Contains("Unlocked Character - Elf", Screen());

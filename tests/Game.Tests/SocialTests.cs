@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,11 +11,6 @@ public class SocialTests : GameTest
     static int Count(string text, string part)
     {
         return text.Split('\n').Count(line => line.Contains(part));
-    }
-
-    static T Field<T>(object target, string name)
-    {
-        return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).GetValue(target);
     }
 
     [Fact]
@@ -159,13 +153,6 @@ public class SocialTests : GameTest
         Run("UI_FriendListItem.Join");
         Assert.Contains("Player is offline", Screen());
         Assert.Empty(EngineLoop.Errors);
-    }
-
-    void Pick(int slot)
-    {
-        Run("UI_InventorySlot#" + slot + ".Enter");
-        Run("UI_InventorySlot#" + slot + ".Down");
-        Run("UI_InventorySlot#" + slot + ".Up");
     }
 
     [Fact]

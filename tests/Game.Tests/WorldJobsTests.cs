@@ -13,13 +13,6 @@ public class WorldJobsTests : GameTest
         Run("ActionButton.Move" + arrow + " false");
     }
 
-    /// <summary>Holds the item of the n-th hotbar slot.</summary>
-    void HoldHotbar(int n = 1)
-    {
-        Run("UI_InventorySlot#" + n + ".Down");
-        Run("UI_InventorySlot#" + n + ".Up");
-    }
-
     /// <summary>Empties the hotbar's slots 2 to 4 and fills them with these items, in order.</summary>
     void HotbarWith(params string[] items)
     {
@@ -73,7 +66,7 @@ public class WorldJobsTests : GameTest
     public void J22_PlayerWalksJumpsOnStaminaAndSwingsWithACooldown()
     {
         NewGame();
-        HoldHotbar();
+        Pick(1);
         Assert.Equal("woodSword", game.player.EquippedWeapon.name);
 
         float x = game.player.Position.x;
@@ -118,7 +111,7 @@ public class WorldJobsTests : GameTest
     {
         NewGame();
         Inv.AddToInventory(Item("steelSword"), 1);
-        HoldHotbar(5);
+        Pick(5);
         WalkIntoSurvival();
         Zone zone = game.map.CurrentZone;
 
@@ -200,7 +193,7 @@ public class WorldJobsTests : GameTest
 
         // Eaten, the poison mushroom takes 1 HP every 2 s while it lasts (10 s).
         Run("wait 1");
-        HoldHotbar(5);
+        Pick(5);
         Run("wait 0.5");
         Swing();
         Assert.Contains("[Poison]", Screen());
@@ -281,7 +274,7 @@ public class WorldJobsTests : GameTest
         Walk("Left", 1.2f);
         Walk("Right", 0.6f);
         Assert.Contains("hp/text: 9/10", Screen());
-        HoldHotbar(4);
+        Pick(4);
         Run("wait 0.5");
         Swing();
         LifeTimeTrap totem = zone.spawned.OfType<LifeTimeTrap>().Single();
@@ -291,7 +284,7 @@ public class WorldJobsTests : GameTest
         Assert.False(totem.gameObject.activeInHierarchy);
 
         // The missile turret fires at the monsters in its range every 2 s until its 5 missiles are spent.
-        HoldHotbar(3);
+        Pick(3);
         Run("wait 0.5");
         Swing();
         GunTrap turret = zone.spawned.OfType<GunTrap>().Single();
@@ -309,7 +302,7 @@ public class WorldJobsTests : GameTest
 
         // A spike trap hurts the slimes that come onto it; they attack it back until it wears out.
         Walk("Right", 4);
-        HoldHotbar(2);
+        Pick(2);
         Run("wait 0.5");
         Swing();
         Trap spikes = zone.spawned.OfType<Trap>().Last();
@@ -338,7 +331,7 @@ public class WorldJobsTests : GameTest
         HotbarWith("puppy");
         WalkIntoSurvival();
         Zone zone = game.map.CurrentZone;
-        HoldHotbar(2);
+        Pick(2);
         Run("wait 0.5");
         Swing();
         Pet pet = Object.FindObjectsOfType<Pet>().Single(p => p.gameObject.activeInHierarchy);
@@ -468,7 +461,7 @@ public class WorldJobsTests : GameTest
         Assert.True(Inv.HaveItems(game.survivalCurrency.id, 1));
 
         // Leaving the game saves the zone: its trap, its monsters, the time and the day.
-        HoldHotbar(2);
+        Pick(2);
         Run("wait 0.5");
         Swing();
         int monsters = survival.enemiesSpawned.Count(e => e.alive);
@@ -592,11 +585,11 @@ public class WorldJobsTests : GameTest
 
         // The story wall (at 40) wants the iron pickaxe: the plain one won't do; five blows break it.
         while (game.player.Position.x < 39) Walk("Right", 0.1f);
-        HoldHotbar(3);
+        Pick(3);
         Run("wait 0.5");
         Swing();
         Assert.Contains(Definitions.kNeedBetterEquipement, Screen());
-        HoldHotbar(5);
+        Pick(5);
         for (int i = 0; i < 5; i++)
         {
             Run("wait 0.5");
