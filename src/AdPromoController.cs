@@ -62,10 +62,10 @@ public class AdPromoController : MonoBehaviour
 
     private bool TimeHacker()
     {
-        // Reports tampering when the device clock plus one day is still past the server timestamp,
+        // Reports tampering when the device clock minus one day is still past the server timestamp,
         // for example when the clock runs two days ahead. Once set, it stays true for this
         // session.
-        if (logged || DateTime.UtcNow.AddDays(1) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS))
+        if (logged || DateTime.UtcNow.AddDays(-1) > Helpers.ConvertFromUnixTimestamp(ServerCheck.TS))
         {
             if (!logged)
             {

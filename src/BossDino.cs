@@ -43,9 +43,9 @@ public class BossDino : Charger {
 			// Only x is mirrored; a unit jumpForce of (200, 400) aimed left gives (-200, 400).
 			jumpForce.x = unit.jumpForce.x * dir;
 			rigid.AddForce(jumpForce);
-			anim.SetBool(Definitions.anim_Charging, false);
-			anim.SetBool(Definitions.anim_Move, false);
 		}
+		anim.SetBool(Definitions.anim_Charging, false);
+		anim.SetBool(Definitions.anim_Move, false);
 		yield return MovementEffects.Timing.WaitForSeconds(1.5f);
 	}
 }

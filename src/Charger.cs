@@ -143,11 +143,10 @@ public class Charger : Enemy {
 				time += 0.1f;
 				rigid.AddForce(Vector2.left * (float)unit.moveSpeed * dir);
 			}
-
-			anim.SetBool(Definitions.anim_Charging, false);
-			anim.SetBool(Definitions.anim_Move, false);
-
 		}
+
+		anim.SetBool(Definitions.anim_Charging, false);
+		anim.SetBool(Definitions.anim_Move, false);
 		
 		// A 0.5 s cool-down before _Move may start the next charge.
 		yield return Timing.WaitForSeconds(0.5f);

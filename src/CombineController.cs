@@ -176,13 +176,17 @@ public class CombineController : MonoBehaviour
     public void UsingBook()
     {
         usingBook = true;
-        UpdateSuccessText();
+        if (recipe != null)
+            UpdateSuccessText();
     }
 
     #region configuring visibility of panel
 
     public void Show()
     {
+        // A combine still shaking ends first, so it sees whether the panel was closed before the
+        // slots are cleared.
+        productTransform.DOComplete();
         mainContainer.SetActive(true);
         combineBuffer.SetActive(true);
         Clear();

@@ -25,9 +25,7 @@ public class CraftTimerAssetList : ScriptableObject {
 
     public ReceipesAsset GetReceipe(int index)
     {
-        // Only the upper bound is checked; a negative index, such as -1 from FindReceipeIndex,
-        // fails in the list indexer instead.
-        if (index < receipes.Count)
+        if (index >= 0 && index < receipes.Count)
         {
             return receipes[index];
         }

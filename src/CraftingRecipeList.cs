@@ -22,8 +22,7 @@ public class CraftingRecipeList : ScriptableObject {
 
     public ReceipesAsset GetReceipe(int index)
     {
-        // A negative index is not caught here and falls through to the list indexer.
-        if (index < receipes.Count)
+        if (index >= 0 && index < receipes.Count)
         {
             return receipes[index];
         }

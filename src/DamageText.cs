@@ -37,7 +37,7 @@ public class DamageText : MonoBehaviour
 
 		// The rise lasts 0.5 to 1 seconds and ends the text, so the 2 second fade usually never
 		// finishes.
-		myTransform.DOLocalMoveY(pos.y + Random.Range(1f, 1.5f), Random.Range(0.5f, 1f)).OnComplete(KillText);
+		myTransform.DOLocalMoveY(myTransform.localPosition.y + Random.Range(1f, 1.5f), Random.Range(0.5f, 1f)).OnComplete(KillText);
 		text.DOFade(0.5f, duration);
 	}
 

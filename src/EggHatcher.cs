@@ -74,8 +74,9 @@ public class EggHatcher : Furnace {
 
 		var all = egg.hatchList.lootTable.rdsResult.GetEnumerator ();
 
-		// When more than one result has a prefab, the last one wins. If none has one, product
-		// stays null and Save fails.
+		// When more than one result has a prefab, the last one wins. If none has one, the
+		// recipe's own product (the egg) comes back.
+		product = egg;
 		while (all.MoveNext()) {
 
 			RDSItem item = all.Current as RDSItem;

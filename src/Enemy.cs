@@ -242,7 +242,7 @@ public class Enemy : Unit {
 			}
 		}
 
-		if (hp <= 0) {
+		if (alive && hp <= 0) {
 			if (PhotonNetwork.offlineMode) {
 				Die();
 			} else if (PhotonNetwork.isMasterClient) {
@@ -546,9 +546,8 @@ public class Enemy : Unit {
 					if (!anim.GetBool(Definitions.anim_Move))
 						anim.SetBool(Definitions.anim_Move, true);
 
-					// Time.deltaTime is the frame delta, not the 0.1 s wait, so the direction
-					// changes less often than every 2 s.
-					dirChange += Time.deltaTime;
+					// Each pass waits 0.1 s, so the direction changes every 2 s.
+					dirChange += 0.1f;
 					if (dirChange > 2.0f) {
 						dirChange = 0.0f;
 						

@@ -94,8 +94,9 @@ public class FriendsController : MonoBehaviour
 	{
 		friendss.Remove(friend);
 		Save();
-		// Unlike Refresh, removing the last friend leaves the displayed list untouched.
+		// As in Refresh, removing the last friend clears the displayed list.
 		if(HasFriends()) PhotonNetwork.FindFriends(Friends());
+		else GameController.instance.hud.menu.ClearFriendsList();
 	}
 	
 	void Save()

@@ -86,7 +86,7 @@ public class Furnace : Machine {
 		if (product != null) {
             
 
-            // When server time is not confirmed, or the device clock is more than a day behind the
+            // When server time is not confirmed, or the device clock is more than a day ahead of the
             // server, it waits a fixed 600 seconds instead of trusting finishTime.
             if (!ServerCheck.UPDATED)
             {
@@ -94,7 +94,7 @@ public class Furnace : Machine {
                 return;
             }
 
-            if (System.DateTime.UtcNow.AddDays (1) > Helpers.ConvertFromUnixTimestamp (ServerCheck.TS))
+            if (System.DateTime.UtcNow.AddDays (-1) > Helpers.ConvertFromUnixTimestamp (ServerCheck.TS))
             {
                 bakeRoutine = Timing.RunCoroutine (_BakeIt (600), GetInstanceID ().ToString ());
                 return;

@@ -153,16 +153,17 @@ public class ItemDrop : Objects
 				{
 					GameController.instance.hud.message.Show(Definitions.kInventoryFullText, true);
 					// Inventory full: the item is thrown back and made lootable again through the
-					// master client.
+					// master client; the other clients, which faded it, show it again.
 					if (!localDrop)
 					{
 						if (PhotonNetwork.isMasterClient)
 						{
 							RpcEnableCollider();
+							photonView.RPC("RpcEnableCollider", PhotonTargets.Others);
 						}
 						else
 						{
-							photonView.RPC("RpcEnableCollider", PhotonTargets.MasterClient);
+							photonView.RPC("RpcEnableCollider", PhotonTargets.Others);
 							rigid.AddForce(dropForce);
 						}
 					}

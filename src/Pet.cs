@@ -491,7 +491,7 @@ public class Pet : Unit
 
                             if (unit.air)
                             {
-                                rigid.AddForce(DirVector * unit.moveSpeed);
+                                rigid.AddForce((playerObjectController.Position - myTransform.position).normalized * unit.moveSpeed);
                             }
                             else
                             {

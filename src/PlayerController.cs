@@ -1290,7 +1290,7 @@ public class PlayerController : MonoBehaviour
         heroProperties.Clear();
         if(weapon == null)
         {
-            armSprites[1].sprite = heroBase.armSprite;
+            armSprites[1].sprite = armor == null ? heroBase.armSprite : armor.ArmSprite;
             heroProperties["weap"] = 0;
             // Unarmed attack cooldown is 0.5 s; a weapon uses its own WeaponSpeed.
             m_AttackSpeed = 0.5f;
@@ -1575,6 +1575,10 @@ public class PlayerController : MonoBehaviour
             {
                 armSprites[0].sprite = i.ArmSprite;
             }
+            if(weaponId == 0)
+            {
+                armSprites[1].sprite = i.ArmSprite;
+            }
             legSprites[0].sprite = i.LegSprite;
             legSprites[1].sprite = i.LegSprite;
         }
@@ -1598,7 +1602,10 @@ public class PlayerController : MonoBehaviour
         weaponId = (int)photonView.owner.customProperties["weap"];
         if(weaponId == 0)
         {
-            armSprites[1].sprite = heroBase.armSprite;
+            if((int)photonView.owner.customProperties["body"] == 0)
+            {
+                armSprites[1].sprite = heroBase.armSprite;
+            }
             weapon = null;
         }
         else

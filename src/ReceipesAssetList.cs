@@ -21,8 +21,7 @@ public class ReceipesAssetList : ScriptableObject {
 
     public ReceipesAsset GetReceipe(int index)
     {
-        // A negative index gets past this check.
-        if (index < receipes.Count)
+        if (index >= 0 && index < receipes.Count)
         {
             return receipes[index];
         }

@@ -155,7 +155,7 @@ public class ServerController : MonoBehaviour
 		GameController.instance.social.LoadSaveFromUID(file);
 	}
 	
-	[PunRPC] 
+	// Not an RPC: only this client's own restore (RestoreAcc) may overwrite its save.
 	private void RpcLoadData(byte[] data)
 	{
 		string olduid=GameController.instance.uid;
@@ -380,7 +380,7 @@ public class ServerController : MonoBehaviour
 			if(hs_get.text.Length > 0 && hs_get.text!=string.Empty)
 			{
 				string[] rows = hs_get.text.Split(new char[1] {','});
-				if(Helpers.Md5Sum(GameController.instance.uid)==rows[1])
+				if(rows.Length>1 && Helpers.Md5Sum(GameController.instance.uid)==rows[1])
 				{
 					StartCoroutine(RestoreAcc(rows[0]));
 					MyAnalytics.LogSuccess("restored");

@@ -226,6 +226,7 @@ public class SocialController : MonoBehaviour {
 	
 
 	bool syncing = false;
+	float playedSince;
 	public void SaveToCloud()
 	{
 		if(!Social.localUser.authenticated)
@@ -253,9 +254,10 @@ public class SocialController : MonoBehaviour {
 			syncing = true;
 			ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 			SavedGameMetadataUpdate updatedMetadata = new SavedGameMetadataUpdate.Builder()
-				.WithUpdatedPlayedTime(TimeSpan.FromSeconds(1))
+				.WithUpdatedPlayedTime(CloudSavedGameMetaData.TotalTimePlayed + TimeSpan.FromSeconds(Time.unscaledTime - playedSince))
 				.WithUpdatedDescription("Saved game at " + DateTime.Now)
 					.Build();
+			playedSince = Time.unscaledTime;
 			
 			byte[] myData = ES2.LoadRaw(Definitions.m_CharacterSavePath);
 			
@@ -293,6 +295,7 @@ public class SocialController : MonoBehaviour {
 
 
 	void LoadGameData () {
+		if (CloudSavedGameMetaData == null) { LoadSaveMetaDataAndRestore(); return; }
 		ISavedGameClient savedGameClient = PlayGamesPlatform.Instance.SavedGame;
 		savedGameClient.ReadBinaryData(CloudSavedGameMetaData, OnSavedGameDataRead);
 	}
@@ -387,7 +390,7 @@ public class SocialController : MonoBehaviour {
 				fbShareButton.interactable = true;
 			MyAnalytics.LogClick("ImageUploadFail", "Click");
 		}
-		
+		upload.Dispose();
 	}
 
 	void UploadCallBack (IShareResult result) {

@@ -159,7 +159,8 @@ public class Storage : MonoBehaviour {
 
     public void ClearExactSlot (int i) {
         items[i] = new InventoryItem();
-        chestSlots[i].UpdateSlot(null, 0);
+        if (i / slots == currentBox)
+            chestSlots[i % slots].UpdateSlot(null, 0);
         Save();
     }
 

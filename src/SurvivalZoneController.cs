@@ -178,8 +178,8 @@ public class SurvivalZoneController : Zone {
     }
 
     private void SetCurrentMonsterList (int day) {
-        if (day < maxMonsterListSize) {
-            currentList = dailyMonsters.dayMonsters[day];
+        if (day <= maxMonsterListSize) {
+            currentList = dailyMonsters.dayMonsters[day - 1];
         } else {
             currentList = dailyMonsters.dayMonsters[maxMonsterListSize-1];
         }

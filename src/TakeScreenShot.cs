@@ -17,6 +17,7 @@ public class TakeScreenShot : MonoBehaviour
     private byte[] imageData;
     private string savedPath;
     private int width, height;
+    private Sprite shot;
 
 
 
@@ -27,6 +28,11 @@ public class TakeScreenShot : MonoBehaviour
         width = 400;
         // Output is 400 pixels wide, keeping the screen aspect: 1920x1080 gives 400x225.
         height = Mathf.RoundToInt(width * ((float)Screen.height / (float)Screen.width));
+    }
+
+    void OnDestroy()
+    {
+        if (texture != null) Destroy(texture);
     }
 
     public void RemoveScreenshotAdds()
@@ -100,6 +106,7 @@ public class TakeScreenShot : MonoBehaviour
         screenTexture.Apply(); 
 
         Texture2D resized = ScaleTexture(screenTexture, width, height);
+        Destroy(screenTexture);
         imageData = resized.EncodeToPNG();
 
         RenderTexture.active = null;
@@ -109,7 +116,10 @@ public class TakeScreenShot : MonoBehaviour
         savedPath = System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png");
         System.IO.File.WriteAllBytes(savedPath, imageData);
 
-        GameController.instance.hud.gameover.screenshotImage.sprite = Sprite.Create(resized, new Rect(0,0,resized.width,resized.height), new Vector2(0.5f,0.5f), 100);
+        // The previous capture's sprite and texture go when this one replaces it.
+        if (shot != null) { Destroy(shot.texture); Destroy(shot); }
+        shot = Sprite.Create(resized, new Rect(0,0,resized.width,resized.height), new Vector2(0.5f,0.5f), 100);
+        GameController.instance.hud.gameover.screenshotImage.sprite = shot;
 
         RemoveScreenshotAdds();
     }

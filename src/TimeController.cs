@@ -101,7 +101,7 @@ public class TimeController : MonoBehaviour {
         GameController.instance.hud.clock.Reset(currentTime);
         GameController.instance.hud.clock.DayText(day);
 
-        if (currentTime == 0) {
+        if (currentTime < Sunset) {
             DayTime();
         } else if (currentTime >= kOneDay) {
             NextDay(true);

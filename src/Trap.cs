@@ -23,6 +23,7 @@ public class Trap : Objects {
         // zone, so the trap is added to the map itself.
         if (photonView.instantiationData != null) {
             int zone = (int)photonView.instantiationData[0];
+            zoneId = zone;
             if (zone != -1) {
                 GameController.instance.map.Zone(zone).AddSpawned(this);
             } else {
@@ -37,8 +38,6 @@ public class Trap : Objects {
         } else {
             GameController.instance.map.AddSpawned(this);
         }
-        // zoneId is only set here, so removal from a zone at death applies only to traps set up
-        // through Init.
         zoneId = zone;
         
         alive = true;
@@ -71,8 +70,8 @@ public class Trap : Objects {
     
     protected virtual void Use(Unit unit) {
         // Only the authority applies damage and wear; other clients learn HP only through
-        // RpcTakeHit, not through Use.
-        if (PhotonNetwork.offlineMode || PhotonNetwork.isMasterClient) {
+        // RpcTakeHit, not through Use. A trap fading out after its death does nothing more.
+        if (alive && (PhotonNetwork.offlineMode || PhotonNetwork.isMasterClient)) {
             unit.TakeDamage(itemAsset.trapDmg, itemAsset.knockbackMultiplier);
             // Each enemy triggered costs trapLifePerUse HP, so a 10 HP trap with 2 per use lasts
             // five triggers.
@@ -109,7 +108,7 @@ public class Trap : Objects {
     /// always returns true without changing HP.
     /// </summary>
     public override bool TakeHit(int dmg) {
-        if (PhotonNetwork.offlineMode || PhotonNetwork.isMasterClient) {
+        if (alive && (PhotonNetwork.offlineMode || PhotonNetwork.isMasterClient)) {
             currentHP -= dmg;
             GameController.instance.sound.PlaySfx(itemAsset.hitSound);
             DamageText(dmg);

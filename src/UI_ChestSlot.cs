@@ -19,11 +19,11 @@ public class UI_ChestSlot : UI_InventorySlot {
 
     /// <summary>
     /// Clears every hover and selection index so a leftover from an earlier drag cannot redirect
-    /// this one.
+    /// this one; the pointer is over this slot, as a release without leaving it is a tap.
     /// </summary>
     public override void Down() {
         GameController.instance.hud.inventory.selectedSlotIndex = -1;
-        GameController.instance.hud.inventory.hoveringOverStorageSlotIndex = -1;
+        GameController.instance.hud.inventory.hoveringOverStorageSlotIndex = slotIndex;
         GameController.instance.hud.inventory.hoveringOverEquipementSlotIndex = -1;
         GameController.instance.hud.inventory.hoveringOverCombineSlotIndex = -1;
         GameController.instance.hud.inventory.hoveringOverSlotIndex = -1;

@@ -33,7 +33,8 @@ public class UI_Gameover : MonoBehaviour {
     }
 
     /// <summary>
-    /// Score text and reward stay hidden until _DoScore reveals them.
+    /// In survival, the score text and reward stay hidden until _DoScore reveals them; any other game
+    /// over shows its score at once.
     /// </summary>
     public void Show(int score, int zone, bool survival)
 	{
@@ -70,6 +71,7 @@ public class UI_Gameover : MonoBehaviour {
 			}
 		} else {
 			this.score.text = score.ToString ();
+			this.score.gameObject.SetActive (true);
 		}
         menuButtonText.text = GameController.instance.lang.Translate("Leave Game");
 		alpha.color = Definitions.m_FadedBlack;

@@ -100,9 +100,9 @@ public class UI_GiftSpinner : MonoBehaviour
 
         DateTime serverTime = Helpers.ConvertFromUnixTimestamp(ServerCheck.TS);
 
-        // Hides the spin when device time is less than one day behind server time or more than
+        // Hides the spin when device time is more than one day ahead of server time or more than
         // four days behind it, logging and saving the flag only once per session.
-        if (DateTime.UtcNow.AddDays(1) > serverTime || serverTime.AddDays(-4) > DateTime.UtcNow) {
+        if (DateTime.UtcNow.AddDays(-1) > serverTime || serverTime.AddDays(-4) > DateTime.UtcNow) {
             GameController.instance.hud.freeSpinButton.SetActive(false);
             if (!logged) {
                 logged = true;
@@ -115,7 +115,7 @@ public class UI_GiftSpinner : MonoBehaviour
 
         // The free spin opens only after more than a full day has passed since the stored spin
         // date.
-        if (lastSpin.AddDays(1) < DateTime.UtcNow) {
+        if (lastSpin.ToUniversalTime().AddDays(1) < DateTime.UtcNow) {
             canSpinAgain = true;
             GameController.instance.hud.freeSpinButton.SetActive(true);
         } else {

@@ -83,6 +83,7 @@ public class UI_InventorySlot : MonoBehaviour
 		}
 		if (moving)
 		{
+			moving = false;
 			HideDragging();
 		}
 	}
@@ -196,24 +197,26 @@ public class UI_InventorySlot : MonoBehaviour
 			{
 				itemImage.enabled = true;
 				shadowImage.enabled = true;
+				HideDragging();
 			}
 			else if (GameController.instance.hud.inventory.IsTrashingItem(slotIndex))
 			{
 				GameController.instance.hud.inventory.hoveringOverSlotIndex = -1;
+				HideDragging();
 			}
 			else if (GameController.instance.hud.inventory.MoveItemFrom(slotIndex) || GameController.instance.hud.inventory.MoveItemToStorage(slotIndex) || GameController.instance.hud.inventory.MoveItemToEquip(slotIndex) || GameController.instance.hud.inventory.SellItem(slotIndex) || GameController.instance.hud.inventory.MoveItemToInventory(slotIndex) || GameController.instance.hud.inventory.AddToCombine(slotIndex) || EventSystem.current.IsPointerOverGameObject())
 			{
-
+				HideDragging();
 			}
 			else if (isHotKey && GameController.instance.hud.inventory.DropSlotItem())
 			{
+				HideDragging();
 			}
 			else
 			{
 				// Nothing took the item, so the drag image slides back before being hidden.
 				ReturnToStartingPosition();
 			}
-			HideDragging();
 			heldTime = 0f;
 		}
 		// Hover targets are reset on every release, whether or not a drag was active.

@@ -50,9 +50,9 @@ public class UI_Menu : MonoBehaviour
 
     void Awake()
     {
-        // The build version string must parse as a float; the parse throws otherwise, and the
-        // result is compared with server version values.
-        myV = float.Parse(Definitions.BuildVersion);
+        // The build version string must parse as a float (dotted, whatever the device's locale); the
+        // parse throws otherwise, and the result is compared with server version values.
+        myV = float.Parse(Definitions.BuildVersion, System.Globalization.CultureInfo.InvariantCulture);
 
         mainMenu.SetActive(true);
 

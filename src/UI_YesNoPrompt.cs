@@ -41,11 +41,12 @@ public class UI_YesNoPrompt : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs only when hidden, so a repeated Open does not restart the fade.
+	/// A close still running is finished first; then it runs only when hidden, so a repeated Open
+	/// does not restart the fade.
 	/// </summary>
 	public void Open(float speed = 0.05f) {
+		myTransform.DOComplete();
 		if (!gameObject.activeInHierarchy) {
-			myTransform.DOComplete();
 			alpha.color = Definitions.m_FadedBlack;
 			myTransform.DOScale(1f, speed);
 			alpha.DOFade(0.85f, 0.3f);

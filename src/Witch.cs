@@ -68,8 +68,9 @@ public class Witch : Enemy
             GameObject item = FastPoolManager.GetPool(unit.rangeAttack.id, unit.rangeAttack.prefab).FastInstantiate();
             item.GetComponent<Ammo>().Shoot(left ? 0 : 1, myTransform.position, 0);
         }
-        else
+        else if (photonView.isMine)
         {
+            // Only the owner fires, once for every client; the copies sent this RPC fire nothing.
             RpcFireBullet(unit.rangeAttack.id, left, myTransform.position, 0);
             photonView.RPC("RpcFireBullet", PhotonTargets.Others, unit.rangeAttack.id, left, myTransform.position, 0);
         }

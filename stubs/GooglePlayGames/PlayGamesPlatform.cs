@@ -1,6 +1,7 @@
 // Stand-in for Google Play Games services (GooglePlayGames; the service is not available here).
 // Sign-in is UnityEngine.Social's. Saved games are files "gpg_<name>.sav" under
-// Application.persistentDataPath; every request succeeds and calls back at once.
+// Application.persistentDataPath (the played time beside it, in "gpg_<name>.sav.time"); every request
+// succeeds and calls back at once.
 using System;
 using System.IO;
 using GooglePlayGames.BasicApi;
@@ -25,7 +26,7 @@ namespace GooglePlayGames
 
     class LocalSavedGames : ISavedGameClient
     {
-        class Metadata : ISavedGameMetadata { public string Filename; }
+        class Metadata : ISavedGameMetadata { public string Filename; public TimeSpan TotalTimePlayed { get; set; } }
 
         static string PathOf(ISavedGameMetadata meta)
         {
@@ -35,7 +36,11 @@ namespace GooglePlayGames
         }
 
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
-            => callback(SavedGameRequestStatus.Success, new Metadata { Filename = filename });
+        {
+            var meta = new Metadata { Filename = filename };
+            if (File.Exists(PathOf(meta) + ".time")) meta.TotalTimePlayed = TimeSpan.FromTicks(long.Parse(File.ReadAllText(PathOf(meta) + ".time")));
+            callback(SavedGameRequestStatus.Success, meta);
+        }
 
         public void ReadBinaryData(ISavedGameMetadata metadata, Action<SavedGameRequestStatus, byte[]> completedCallback)
         {
@@ -48,6 +53,7 @@ namespace GooglePlayGames
             string path = PathOf(metadata);
             Directory.CreateDirectory(Path.GetDirectoryName(path));
             File.WriteAllBytes(path, updatedBinaryData ?? new byte[0]);
+            if (updateForMetadata.PlayedTime.HasValue) File.WriteAllText(path + ".time", updateForMetadata.PlayedTime.Value.Ticks.ToString());
             callback(SavedGameRequestStatus.Success, metadata);
         }
     }
@@ -75,7 +81,7 @@ namespace GooglePlayGames.BasicApi.SavedGame
     public enum SavedGameRequestStatus { Success, TimeoutError, InternalError, AuthenticationError, BadInputError }
     public enum ConflictResolutionStrategy { UseLongestPlaytime, UseOriginal, UseUnmerged }
 
-    public interface ISavedGameMetadata { }
+    public interface ISavedGameMetadata { TimeSpan TotalTimePlayed { get; } }
 
     public interface ISavedGameClient
     {

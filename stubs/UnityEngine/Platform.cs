@@ -145,6 +145,7 @@ namespace UnityEngine
             if (key != null) bytes = Responses[key]; else { bytes = new byte[0]; error = "no network"; }
         }
         public static string EscapeURL(string s) { return WebUtility.UrlEncode(s); }
+        public void Dispose() { }
     }
 
     /// <summary>Records its fields (name to string or byte[]).</summary>

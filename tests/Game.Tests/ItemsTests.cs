@@ -288,6 +288,19 @@ public class ItemsTests : GameTest
         Run("CombineController.Combine");
         Assert.Contains("Missing item - Iron Bar", Screen());
         Assert.True(Inv.HaveItems(Item("regenRing").id, 1));
+
+        // Closed and opened again while it shakes: nothing is given or taken; then the book on empty slots.
+        Give("ironBar");
+        Give("apple");
+        Run("CombineController.Combine");
+        Run("HudController.ShowInventory true");
+        Run("HudController.ShowInventory true");
+        Run("HudController.ShowCombine");
+        Run("wait 1");
+        Assert.True(Inv.HaveItems(Item("ironBar").id, 1) && Inv.HaveItems(Item("apple").id, 1));
+        Assert.False(Inv.HaveItems(Item("regenRing").id, 2));
+        Run("CombineController.UsingBook");
+        Assert.Empty(DG.Tweening.DOTween.Errors);
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -319,6 +332,18 @@ public class ItemsTests : GameTest
         Assert.True(Inv.HaveItems(Item("ironBar").id, 1));
         Assert.False(furnace.transform.GetChild(1).gameObject.activeSelf);
         Assert.False(ES2.Exists(Definitions.m_CharacterSavePath + "&tag=townFurnace"));
+
+        // With the server's time known and an honest clock, a restart waits only what is left of its 30 s.
+        ServerCheck.UPDATED = true;
+        ServerCheck.TS = Helpers.ConvertToUnixTimestamp(System.DateTime.UtcNow);
+        Give("ironOre", 2);
+        Give("coal");
+        Run("Furnace.BakeItem ironOre");
+        Start();
+        Continue();
+        Run("wait 35");
+        ServerCheck.UPDATED = false;
+        Assert.True(Town<Furnace>().transform.GetChild(1).gameObject.activeSelf);
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -371,6 +396,12 @@ public class ItemsTests : GameTest
         Run("Storage.UnlockBox");
         Assert.True(game.hud.storage.unlockedPanel.activeSelf);
         Assert.Equal(1, game.goods.Gems);
+
+        // A slot of box one, cleared by its index among all the boxes' slots.
+        Drag("UI_InventorySlot#10", "UI_ChestSlot#1");
+        Run("Storage.ClearExactSlot 5");
+        Assert.Null(game.hud.storage.Items(0).asset);
+        Assert.DoesNotContain("actualList/Slot_0/itemImage", Screen());
         Assert.Empty(EngineLoop.Errors);
     }
 

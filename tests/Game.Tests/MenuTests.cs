@@ -125,6 +125,12 @@ public class MenuTests : GameTest
         Run("UI_CharacterSlot.Delete");
         Run("click yesNoPrompt/noButton");
         Assert.True(ES2.Exists(slot0));
+        // Asked again before the "No" has finished closing it: it shows.
+        Run("UI_CharacterSlot.Delete");
+        game.hud.yesNoPrompt.noButton.onClick.Invoke();
+        Run("UI_CharacterSlot.Delete");
+        Run("wait 1");
+        Assert.Contains("yesNoPrompt/desc: Delete the selected character?", Screen());
         Run("UI_CharacterSlot.Delete");
         Run("click yesNoPrompt/yesButton");
         Assert.False(ES2.Exists(slot0));

@@ -1,8 +1,11 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Text;
 using Facebook.Unity;
 using GooglePlayGames;
+using GooglePlayGames.BasicApi;
+using GooglePlayGames.BasicApi.SavedGame;
 using UnityEngine;
 using Xunit;
 
@@ -77,8 +80,13 @@ public class OptionsTests : GameTest
         Run("quit");
         Assert.False(CloudHoldsTheSave);
         SystemInfo.batteryLevel = 1f;
+        Run("wait 5");
         Run("quit");
         Assert.True(CloudHoldsTheSave);
+        // The save carries the time played, by which the service settles a conflict between devices.
+        TimeSpan played = TimeSpan.Zero;
+        PlayGamesPlatform.Instance.SavedGame.OpenWithAutomaticConflictResolution("cloudsave", DataSource.ReadCacheOrNetwork, ConflictResolutionStrategy.UseLongestPlaytime, (s, m) => played = m.TotalTimePlayed);
+        Assert.True(played >= TimeSpan.FromSeconds(5));
 
         Run("SocialController.PostHighScore 501");
         Run("Goods.AddGem 1");
@@ -173,7 +181,15 @@ public class OptionsTests : GameTest
             Assert.DoesNotContain("[white]", Screen());
             Assert.True(File.Exists(Path.Combine(dir, "screenshot.png")));
             Assert.Contains("gameover/screenshotImage: []", Screen());
+            Assert.Contains("gameover/score: 1", Screen());
             Assert.Equal(400, game.hud.gameover.screenshotImage.sprite.texture.width);
+            // The next game over's screenshot replaces this one, whose sprite and texture go.
+            Sprite first = game.hud.gameover.screenshotImage.sprite;
+            Texture2D firstTexture = first.texture;
+            Run("UI_Gameover.ReturnToTown");
+            Run("PlayerController.Suicide");
+            Run("wait 2.2");
+            Assert.True(first == null && firstTexture == null && game.hud.gameover.screenshotImage.sprite != null);
 
             // With no server the upload fails: no share, the button works again.
             ShareRecord before = FB.LastShare;

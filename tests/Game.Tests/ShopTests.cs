@@ -50,11 +50,11 @@ public class ShopTests : GameTest
         return Analytics.Events.Any(e => e.Value != null && e.Value.Values.Any(v => v is string && ((string)v).Contains(text)));
     }
 
-    // The server's answer, as the offers read it (its time stamp lies 1 to 4 days ahead of the device clock).
+    // The server's answer, as the offers read it: its time stamp is the device clock's (an honest clock).
     static void ServerAnswered()
     {
         ServerCheck.UPDATED = true;
-        ServerCheck.TS = Helpers.ConvertToUnixTimestamp(DateTime.UtcNow.AddDays(2));
+        ServerCheck.TS = Helpers.ConvertToUnixTimestamp(DateTime.UtcNow);
     }
 
     [Fact]

@@ -47,6 +47,16 @@ public class StartTests : GameTest
         float angle = game.hud.clock.spinner.localEulerAngles.z;
         Run("wait 25");
         Assert.NotEqual(angle, game.hud.clock.spinner.localEulerAngles.z);
+
+        // A device whose locale writes decimals with a comma reads the build version right: 1.44 < 1.5.
+        var comma = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ","; comma.NumberFormat.NumberGroupSeparator = ".";
+        var was = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = comma;
+        try { Start(); } finally { System.Globalization.CultureInfo.CurrentCulture = was; }
+        ServerCheck.MANVER = 1.5f;
+        try { Continue(); } finally { ServerCheck.MANVER = 0; }
+        Assert.Contains("yesNoPrompt/yesText: Update", Screen());
         Assert.Empty(EngineLoop.Errors);
     }
 }

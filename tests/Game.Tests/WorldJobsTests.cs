@@ -225,6 +225,12 @@ public class WorldJobsTests : GameTest
         Assert.Contains("hp/text: 4/12", Screen());
         Run("PlayerController.TakeDamage 3");
         Assert.InRange(game.player.Stats.currentHP, 1, 3);
+
+        // A damage number shown under a parent (the zone, up at 30) rises from its own spot.
+        var text = FastPoolManager.GetPool(Definitions.kDmgTextPoolId).FastInstantiate().GetComponent<DamageText>();
+        text.SetDamage(8, game.map.CurrentZone.transform, false, game.player.Position);
+        Run("wait 1.1");
+        Assert.InRange(text.transform.position.y - game.player.Position.y, 1, 1.5f);
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -258,6 +264,15 @@ public class WorldJobsTests : GameTest
         Assert.True(Inv.HaveItems(Item("key").id, 1));
         Run("UI_Gameover.ReturnToTown");
         Assert.Equal(new Vector3(2, 0, 0), game.player.Position);
+
+        // A slime whose hit kills the player while it winds up a charge gives the charge up.
+        WalkIntoSurvival();
+        Run("PlayerController.TakeDamage 9");
+        Run("SurvivalZoneController.AddEnemy 60.5 0 slime");
+        Animator slime = game.map.CurrentZone.enemiesSpawned.Single().GetComponentInChildren<Animator>();
+        for (int i = 0; i < 30 && !game.player.dead; i++) Run("wait 0.1");
+        Run("wait 2");
+        Assert.False(slime.GetBool(Definitions.anim_Charging));
         Assert.Empty(EngineLoop.Errors);
     }
 
@@ -320,6 +335,21 @@ public class WorldJobsTests : GameTest
         Run("wait 1");
         Assert.False(spikes.gameObject.activeInHierarchy);
         Assert.DoesNotContain(spikes, zone.spawned);
+
+        // A slime that comes onto a worn-out spike trap while it fades away is not hurt.
+        Walk("Right", 4);
+        Swing();
+        spikes = zone.spawned.OfType<Trap>().Last();
+        Walk("Right", 4);
+        x = spikes.transform.position.x - zone.transform.position.x;
+        for (int i = 0; i < 300 && spikes.alive; i++)
+        {
+            if (i % 30 == 0) Run("SurvivalZoneController.AddEnemy " + x + " 0 slime");
+            Run("wait 0.1");
+        }
+        Run("SurvivalZoneController.AddEnemy " + x + " 0 slime");
+        Run("wait 0.2");
+        Assert.Equal(100, zone.enemiesSpawned.Last().hp);
 
         Assert.Empty(EngineLoop.Errors);
     }
@@ -526,6 +556,13 @@ public class WorldJobsTests : GameTest
         Assert.Equal(Color.white, sky.color);
         Assert.True(InAudio.Music.IsPlaying(game.sound.musicGroups[0]));
         Assert.False(InAudio.Music.IsPlaying(game.sound.musicGroups[1]));
+
+        // Set from night to a morning hour (as a saved zone or the host's clock does), it is day again.
+        Run("TimeController.SetTime 17 2");
+        Run("TimeController.SetTime 5 2");
+        Assert.True(game.time.dayTime);
+        Assert.Equal(Color.white, sky.color);
+        Assert.True(InAudio.Music.IsPlaying(game.sound.musicGroups[0]));
 
         // Out of a game the clock stands still (once the hour under way is out).
         Run("HudController.LeaveGame");
