@@ -104,8 +104,8 @@ public class Trap : Objects {
     }
     
     /// <summary>
-    /// Returns false only on the hit that kills the trap on the authority; on other clients it
-    /// always returns true without changing HP.
+    /// Returns false only on the hit that kills the trap on the authority; on other clients, or
+    /// once the trap is dead, it returns true without changing HP.
     /// </summary>
     public override bool TakeHit(int dmg) {
         if (alive && (PhotonNetwork.offlineMode || PhotonNetwork.isMasterClient)) {
