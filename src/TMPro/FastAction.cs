@@ -9,13 +9,13 @@ namespace TMPro
     /// </summary>
     public class FastAction
     {
-        private System.Collections.Generic.LinkedList<System.Action> delegates = new System.Collections.Generic.LinkedList<System.Action>();
+        private LinkedList<Action> delegates = new LinkedList<Action>();
 
-        private System.Collections.Generic.Dictionary<System.Action, System.Collections.Generic.LinkedListNode<System.Action>> lookup = new System.Collections.Generic.Dictionary<System.Action, System.Collections.Generic.LinkedListNode<System.Action>>();
+        private Dictionary<Action, LinkedListNode<Action>> lookup = new Dictionary<Action, LinkedListNode<Action>>();
 
         
 
-        public void Add(System.Action rhs)
+        public void Add(Action rhs)
         {
             // A delegate equal to one already added is ignored, so each handler runs once per
             // Call. A null delegate throws from the dictionary.
@@ -24,13 +24,13 @@ namespace TMPro
                 return;
             }
 
-            System.Collections.Generic.LinkedListNode<System.Action> last = this.delegates.AddLast(rhs);
+            LinkedListNode<Action> last = this.delegates.AddLast(rhs);
             this.lookup[rhs] = last;
         }
 
-        public void Remove(System.Action rhs)
+        public void Remove(Action rhs)
         {
-            System.Collections.Generic.LinkedListNode<System.Action> linkedListNode;
+            LinkedListNode<Action> linkedListNode;
             // Removing a delegate that was never added does nothing.
             if (!this.lookup.TryGetValue(rhs, out linkedListNode))
             {
@@ -47,7 +47,7 @@ namespace TMPro
         /// </summary>
         public void Call()
         {
-            for (System.Collections.Generic.LinkedListNode<System.Action> linkedListNode = this.delegates.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
+            for (LinkedListNode<Action> linkedListNode = this.delegates.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
             {
                 linkedListNode.Value();
             }
@@ -62,26 +62,26 @@ namespace TMPro
     /// </summary>
     public class FastAction<A>
     {
-        private System.Collections.Generic.LinkedList<System.Action<A>> delegates = new System.Collections.Generic.LinkedList<System.Action<A>>();
+        private LinkedList<Action<A>> delegates = new LinkedList<Action<A>>();
 
-        private System.Collections.Generic.Dictionary<System.Action<A>, System.Collections.Generic.LinkedListNode<System.Action<A>>> lookup = new System.Collections.Generic.Dictionary<System.Action<A>, System.Collections.Generic.LinkedListNode<System.Action<A>>>();
+        private Dictionary<Action<A>, LinkedListNode<Action<A>>> lookup = new Dictionary<Action<A>, LinkedListNode<Action<A>>>();
 
         
 
-        public void Add(System.Action<A> rhs)
+        public void Add(Action<A> rhs)
         {
             if (this.lookup.ContainsKey(rhs))
             {
                 return;
             }
 
-            System.Collections.Generic.LinkedListNode<System.Action<A>> last = this.delegates.AddLast(rhs);
+            LinkedListNode<Action<A>> last = this.delegates.AddLast(rhs);
             this.lookup[rhs] = last;
         }
 
-        public void Remove(System.Action<A> rhs)
+        public void Remove(Action<A> rhs)
         {
-            System.Collections.Generic.LinkedListNode<System.Action<A>> linkedListNode;
+            LinkedListNode<Action<A>> linkedListNode;
             if (!this.lookup.TryGetValue(rhs, out linkedListNode))
             {
                 return;
@@ -93,7 +93,7 @@ namespace TMPro
 
         public void Call(A a)
         {
-            for (System.Collections.Generic.LinkedListNode<System.Action<A>> linkedListNode = this.delegates.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
+            for (LinkedListNode<Action<A>> linkedListNode = this.delegates.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
             {
                 linkedListNode.Value(a);
             }
@@ -106,26 +106,26 @@ namespace TMPro
     /// </summary>
     public class FastAction<A, B>
     {
-        private System.Collections.Generic.LinkedList<System.Action<A, B>> delegates = new System.Collections.Generic.LinkedList<System.Action<A, B>>();
+        private LinkedList<Action<A, B>> delegates = new LinkedList<Action<A, B>>();
 
-        private System.Collections.Generic.Dictionary<System.Action<A, B>, System.Collections.Generic.LinkedListNode<System.Action<A, B>>> lookup = new System.Collections.Generic.Dictionary<System.Action<A, B>, System.Collections.Generic.LinkedListNode<System.Action<A, B>>>();
+        private Dictionary<Action<A, B>, LinkedListNode<Action<A, B>>> lookup = new Dictionary<Action<A, B>, LinkedListNode<Action<A, B>>>();
 
         
 
-        public void Add(System.Action<A, B> rhs)
+        public void Add(Action<A, B> rhs)
         {
             if (this.lookup.ContainsKey(rhs))
             {
                 return;
             }
 
-            System.Collections.Generic.LinkedListNode<System.Action<A, B>> last = this.delegates.AddLast(rhs);
+            LinkedListNode<Action<A, B>> last = this.delegates.AddLast(rhs);
             this.lookup[rhs] = last;
         }
 
-        public void Remove(System.Action<A, B> rhs)
+        public void Remove(Action<A, B> rhs)
         {
-            System.Collections.Generic.LinkedListNode<System.Action<A, B>> linkedListNode;
+            LinkedListNode<Action<A, B>> linkedListNode;
             if (!this.lookup.TryGetValue(rhs, out linkedListNode))
             {
                 return;
@@ -137,7 +137,7 @@ namespace TMPro
 
         public void Call(A a, B b)
         {
-            for (System.Collections.Generic.LinkedListNode<System.Action<A, B>> linkedListNode = this.delegates.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
+            for (LinkedListNode<Action<A, B>> linkedListNode = this.delegates.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
             {
                 linkedListNode.Value(a, b);
             }
@@ -149,26 +149,26 @@ namespace TMPro
     /// </summary>
     public class FastAction<A, B, C>
     {
-        private System.Collections.Generic.LinkedList<System.Action<A, B, C>> delegates = new System.Collections.Generic.LinkedList<System.Action<A, B, C>>();
+        private LinkedList<Action<A, B, C>> delegates = new LinkedList<Action<A, B, C>>();
 
-        private System.Collections.Generic.Dictionary<System.Action<A, B, C>, System.Collections.Generic.LinkedListNode<System.Action<A, B, C>>> lookup = new System.Collections.Generic.Dictionary<System.Action<A, B, C>, System.Collections.Generic.LinkedListNode<System.Action<A, B, C>>>();
+        private Dictionary<Action<A, B, C>, LinkedListNode<Action<A, B, C>>> lookup = new Dictionary<Action<A, B, C>, LinkedListNode<Action<A, B, C>>>();
 
 
 
-        public void Add(System.Action<A, B, C> rhs)
+        public void Add(Action<A, B, C> rhs)
         {
             if (this.lookup.ContainsKey(rhs))
             {
                 return;
             }
 
-            System.Collections.Generic.LinkedListNode<System.Action<A, B, C>> last = this.delegates.AddLast(rhs);
+            LinkedListNode<Action<A, B, C>> last = this.delegates.AddLast(rhs);
             this.lookup[rhs] = last;
         }
 
-        public void Remove(System.Action<A, B, C> rhs)
+        public void Remove(Action<A, B, C> rhs)
         {
-            System.Collections.Generic.LinkedListNode<System.Action<A, B, C>> linkedListNode;
+            LinkedListNode<Action<A, B, C>> linkedListNode;
             if (!this.lookup.TryGetValue(rhs, out linkedListNode))
             {
                 return;
@@ -180,7 +180,7 @@ namespace TMPro
 
         public void Call(A a, B b, C c)
         {
-            for (System.Collections.Generic.LinkedListNode<System.Action<A, B, C>> linkedListNode = this.delegates.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
+            for (LinkedListNode<Action<A, B, C>> linkedListNode = this.delegates.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
             {
                 linkedListNode.Value(a, b, c);
             }
