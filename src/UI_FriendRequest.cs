@@ -22,14 +22,14 @@ public class UI_FriendRequest : MonoBehaviour {
 
 	public void AddRequest(string uid, string nickname){
 		// A requester already listed is skipped, so repeated requests never add a second row.
-		bool newFiend = true;
+		bool newFriend = true;
 		for (int i = 0; i < list.childCount; i++) {			
 			if (list.GetChild (i).GetComponent<UI_FriendRequestAction> ().requester == uid) {
-				newFiend = false;
+				newFriend = false;
 				break;
 			}
 		}
-		if (newFiend) {
+		if (newFriend) {
 			GameObject go = FastPoolManager.GetPool (m_PrefabID).FastInstantiate ();
 			// Passing false keeps the prefab's local layout under the list.
 			go.transform.SetParent (list,false);
