@@ -44,23 +44,23 @@ public class UI_Gameover : MonoBehaviour {
         {
 			int days = (int)GameController.instance.time.day;
 			if (PhotonNetwork.offlineMode) {
-				bool guiltyPleasure = false;
+				bool rewarded = false;
 				// Offline only: days 7–18 grant reward 0, 19–44 reward 1, 45 and up reward 2; days
 				// 6 and below grant nothing and show no score.
 				if (days > 6 && days < 19) {
 					rewardImage.sprite = rewards [0].sprite;
 					GameController.instance.hud.inventory.AddToInventory (rewards [0], 1);
-					guiltyPleasure = true;
+					rewarded = true;
 				} else if (days >= 19 && days < 45) {
 					rewardImage.sprite = rewards [1].sprite;
 					GameController.instance.hud.inventory.AddToInventory (rewards [1], 1);
-					guiltyPleasure = true;
+					rewarded = true;
 				} else if (days >= 45) {
 					rewardImage.sprite = rewards [2].sprite;
 					GameController.instance.hud.inventory.AddToInventory (rewards [2], 1);
-					guiltyPleasure = true;
+					rewarded = true;
 				}
-				if (guiltyPleasure) {
+				if (rewarded) {
 					Timing.RunCoroutine (_DoScore ());
 					this.score.text = days + Definitions.kDaysRewardText;
 				}
