@@ -240,7 +240,7 @@ public class UI_GiftSpinner : MonoBehaviour
         // The end slot is the tick count modulo 12, since each tick advances one 30 degree slot.
         // For example, 125 ticks give slot 5, and containers turn to -150 degrees.
         spins = UnityEngine.Random.Range(100, 150);
-		item = spins % 12;
+		item = spins % GIFTS;
 
         endZ.z = item * -degree;
         // Thresholds split the run into slowing bands. With 120 ticks, fifth is 20 and the bands
