@@ -107,7 +107,7 @@ public class ServerController : MonoBehaviour
 	public void RpcGetTime()
 	{
 		GameController.instance.time.ResetLoop();
-		int day=(int)GameController.instance.time.day;
+		int day=GameController.instance.time.day;
 		this.photonView.RPC("RpcSetTime",PhotonTargets.Others, new object[]{GameController.instance.time.currentTime,day});
 	}
 	

@@ -42,7 +42,7 @@ public class ShopController : MonoBehaviour
 	
 	void AddSlot(ItemAsset item)
 	{
-		GameObject temp=(GameObject)GameObject.Instantiate(prefab);
+		GameObject temp=GameObject.Instantiate(prefab);
 		temp.transform.SetParent(list,false);
 		UI_ShopSellItem slot=temp.GetComponent<UI_ShopSellItem>();
 		

@@ -137,7 +137,7 @@ public class TakeScreenShot : MonoBehaviour
             // The flat index is split into column (px % width) and row (px / width) for bilinear
             // sampling.
             rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth),
-                incY * ((float)Mathf.Floor(px / targetWidth)));
+                incY * Mathf.Floor(px / targetWidth));
         }
         result.SetPixels(rpixels, 0);
         result.Apply();

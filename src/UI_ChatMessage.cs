@@ -32,7 +32,7 @@ public class UI_ChatMessage : MonoBehaviour {
     }
     
     IEnumerator<float> KillIt(int time) {
-        yield return Timing.WaitForSeconds((float)time);
+        yield return Timing.WaitForSeconds(time);
         FastPoolManager.GetPool(10101010).FastDestroy(gameObject);
     }
 }
