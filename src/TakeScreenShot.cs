@@ -113,8 +113,8 @@ public class TakeScreenShot : MonoBehaviour
         texture.DiscardContents();
 
         // Each capture overwrites the same screenshot.png file.
-        savedPath = System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png");
-        System.IO.File.WriteAllBytes(savedPath, imageData);
+        savedPath = Path.Combine(Application.persistentDataPath, "screenshot.png");
+        File.WriteAllBytes(savedPath, imageData);
 
         // The previous capture's sprite and texture go when this one replaces it.
         if (shot != null) { Destroy(shot.texture); Destroy(shot); }

@@ -29,12 +29,12 @@ public class UI_MessageItem : MonoBehaviour
 		// Pooled items may still carry a faded colour from earlier use.
 		text.color = baseColor;
 		text.text = txt;
-		MovementEffects.Timing.RunCoroutine(RemoveIn());
+		Timing.RunCoroutine(RemoveIn());
 	}
 
 	IEnumerator<float> RemoveIn()
 	{
-		yield return MovementEffects.Timing.WaitForSeconds(4f);
+		yield return Timing.WaitForSeconds(4f);
 		Hide();
 	}
 
