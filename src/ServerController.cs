@@ -156,7 +156,7 @@ public class ServerController : MonoBehaviour
 	}
 	
 	// Not an RPC: only this client's own restore (RestoreAcc) may overwrite its save.
-	private void RpcLoadData(byte[] data)
+	private void LoadData(byte[] data)
 	{
 		string olduid=GameController.instance.uid;
 		ES2.SaveRaw(data,Definitions.m_CharacterSavePath);
@@ -350,7 +350,7 @@ public class ServerController : MonoBehaviour
 		yield return StartCoroutine(web.Download());
 		if(web.isError == false)
 		{
-			RpcLoadData(web.data);
+			LoadData(web.data);
 		}
 		else
 		{
