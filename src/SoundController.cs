@@ -80,7 +80,7 @@ public class SoundController : MonoBehaviour {
 		MusicToggle(music); 
 	}
 
-	public bool SoundOn
+	public bool MusicOn
 	{
 		get
 		{
