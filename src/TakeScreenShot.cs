@@ -113,8 +113,8 @@ public class TakeScreenShot : MonoBehaviour
         texture.DiscardContents();
 
         // Each capture overwrites the same screenshot.png file.
-        savedPath = System.IO.Path.Combine(Application.persistentDataPath, "screenshot.png");
-        System.IO.File.WriteAllBytes(savedPath, imageData);
+        savedPath = Path.Combine(Application.persistentDataPath, "screenshot.png");
+        File.WriteAllBytes(savedPath, imageData);
 
         // The previous capture's sprite and texture go when this one replaces it.
         if (shot != null) { Destroy(shot.texture); Destroy(shot); }
@@ -137,7 +137,7 @@ public class TakeScreenShot : MonoBehaviour
             // The flat index is split into column (px % width) and row (px / width) for bilinear
             // sampling.
             rpixels[px] = source.GetPixelBilinear(incX * ((float)px % targetWidth),
-                incY * ((float)Mathf.Floor(px / targetWidth)));
+                incY * Mathf.Floor(px / targetWidth));
         }
         result.SetPixels(rpixels, 0);
         result.Apply();
