@@ -528,9 +528,6 @@ public class PlayerController : MonoBehaviour
     #region Battle
     public void MovePlayer()
     {
-        Vector3 direction = myTransform.position;
-        direction.x += Left ? -1 : 1;
-
         // Force is only added while horizontal speed is inside plus or minus m_MoveSpeed; the
         // velocity is then set to a fixed 3 either way.
         if (rigidbody.velocity.x < m_MoveSpeed)
