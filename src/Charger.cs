@@ -141,7 +141,7 @@ public class Charger : Enemy {
 			while (time < 1.0f) {
 				yield return Timing.WaitForSeconds(0.1f);
 				time += 0.1f;
-				rigid.AddForce(Vector2.left * (float)unit.moveSpeed * dir);
+				rigid.AddForce(Vector2.left * unit.moveSpeed * dir);
 			}
 		}
 

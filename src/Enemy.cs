@@ -564,7 +564,7 @@ public class Enemy : Unit {
 					// Ground units only push while vertical velocity is exactly zero. Air units
 					// always push.
 					if (rigid.velocity.y == 0 || unit.air) {
-						rigid.AddForce(Vector2.right * (float)unit.moveSpeed * dir);
+						rigid.AddForce(Vector2.right * unit.moveSpeed * dir);
 						rigid.velocity = Vector2.ClampMagnitude(rigid.velocity, 3.0f);
 					} 
 					yield return Timing.WaitForSeconds(0.1f);
@@ -625,10 +625,10 @@ public class Enemy : Unit {
 					SetDirection();	
 					
 					if (unit.air) {
-						rigid.AddForce(DirVector * (float)unit.moveSpeed);
+						rigid.AddForce(DirVector * unit.moveSpeed);
 					} else {
 						// no movement on x, just y (ground)
-						rigid.AddForce(Vector2.left * (float)unit.moveSpeed * dir);
+						rigid.AddForce(Vector2.left * unit.moveSpeed * dir);
 						if (CanJump) {
 							// Waiting one frame separates the move force from the jump force.
 							yield return 0;
