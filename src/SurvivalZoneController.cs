@@ -156,7 +156,7 @@ public class SurvivalZoneController : Zone {
     public void StartArena () {
         currentDay = 1;
         boss = false;
-        GameController.instance.time.day = (CodeStage.AntiCheat.ObscuredTypes.ObscuredInt)1;
+        GameController.instance.time.day = 1;
         GameController.instance.hud.clock.DayText(1);
         
         GameController.instance.hud.clock.ShowDay(true);
@@ -328,20 +328,20 @@ public class SurvivalZoneController : Zone {
             res.transform.SetParent(myTransform, true);
             Resource resource = res.GetComponent<Resource>();
             AddSpawned(resource);
-            resource.Init((float)randomObjectPosition.x, (float)randomObjectPosition.y);
+            resource.Init(randomObjectPosition.x, randomObjectPosition.y);
             resource.myZone = this;
 
             if (!PhotonNetwork.offlineMode) {
-                photonView.RPC("RPCSpawnNode", PhotonTargets.Others, resource.networkObjectId, randomResource.id, (float)randomObjectPosition.x, (float)randomObjectPosition.y - 1);
+                photonView.RPC("RPCSpawnNode", PhotonTargets.Others, resource.networkObjectId, randomResource.id, randomObjectPosition.x, randomObjectPosition.y - 1);
                 if (!networkObjects.ContainsKey(resource.networkObjectId)) {
-                    networkObjects.Add(resource.networkObjectId, (Objects)resource);
+                    networkObjects.Add(resource.networkObjectId, resource);
                 }
             }
         }
     }
 
     private Vector2 LocalToWorldPosition(Vector2 local) {
-        worldPosition.x = myTransform.position.x + (float)local.x;
+        worldPosition.x = myTransform.position.x + local.x;
         worldPosition.y = worldGround;
         return worldPosition;
     }
