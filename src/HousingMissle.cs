@@ -75,18 +75,18 @@ public class HousingMissle : GunTrap {
             launchPos.z = 0f;
             launchPos.y -= 0.5f;
         
-            GameObject droppedItem;
+            GameObject missile;
             if (!online) {
-                droppedItem = FastPoolManager.GetPool(itemAsset.ammo.id, itemAsset.ammo.prefab).FastInstantiate();
+                missile = FastPoolManager.GetPool(itemAsset.ammo.id, itemAsset.ammo.prefab).FastInstantiate();
             } else {
-                droppedItem = PhotonNetwork.Instantiate(itemAsset.ammo.prefab.name, launchPos, Quaternion.identity, 0);
+                missile = PhotonNetwork.Instantiate(itemAsset.ammo.prefab.name, launchPos, Quaternion.identity, 0);
                 // Sends the already decremented ammo so other clients copy the count instead of
                 // subtracting again.
                 photonView.RPC("RpcFireMissile", PhotonTargets.Others, ammo);
             }
             GameController.instance.sound.PlaySfx(Sfx.missiles);
-            droppedItem.transform.position = launchPos;
-            HomingMissle hom = droppedItem.GetComponent<HomingMissle>();
+            missile.transform.position = launchPos;
+            HomingMissle hom = missile.GetComponent<HomingMissle>();
             hom.target = RandomOffset;
             hom.mainTarget = unit;
             hom.kProportionalConst = 0.55f;
