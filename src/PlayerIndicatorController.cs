@@ -48,7 +48,7 @@ public class PlayerIndicatorController: MonoBehaviour
 			{
 				if(indicators[i]==null)
 				{
-					GameObject newInd=(GameObject)GameObject.Instantiate(indicatorPrefab);
+					GameObject newInd=GameObject.Instantiate(indicatorPrefab);
 					newInd.transform.SetParent(myTransform,false);
 					indicators[i]=newInd.GetComponent<PlayerIndicator>();
 					indicators[i].photonPlayer=player;
