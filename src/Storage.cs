@@ -130,7 +130,7 @@ public class Storage : MonoBehaviour {
             boxLocked[i] = true;
         }
 
-        items = new InventoryItem[slots * 6];
+        items = new InventoryItem[slots * BOXES];
 
         for (int i = 0; i < items.Length; i ++) {
             items[i] = new InventoryItem();
