@@ -11,8 +11,8 @@ public class InventoryManager : MonoBehaviour
 {
 	private const int SLOTS = 25;
 	/// <summary>Hover index of the trash (UI_Trash) and of the split target (UI_Split).</summary>
-	private const int TRASH = -99;
-	private const int SPLIT = -999;
+	public const int TRASH = -99;
+	public const int SPLIT = -999;
 
 	public Transform inventorySlots;
 	public Transform hotKeySlots;

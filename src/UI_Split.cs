@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// </summary>
 public class UI_Split : MonoBehaviour {
 	public virtual void Enter() {
-		GameController.instance.hud.inventory.hoveringOverSlotIndex = -999;
+		GameController.instance.hud.inventory.hoveringOverSlotIndex = InventoryManager.SPLIT;
 	}
 
 	public virtual void Exit() {

@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class UI_Trash : MonoBehaviour {
 	public virtual void Enter() {
-		GameController.instance.hud.inventory.hoveringOverSlotIndex = -99;
+		GameController.instance.hud.inventory.hoveringOverSlotIndex = InventoryManager.TRASH;
 	}
 
 	public virtual void Exit() {
