@@ -58,14 +58,14 @@ public class WorkBenchCraftingManager : MonoBehaviour {
         mainContainer.SetActive(false);
     }
 	
-	private void AddSlot(ReceipesAsset item)
+	private void AddSlot(ReceipesAsset recipe)
 	{
 		GameObject tempObj = Instantiate(craftPrefab);
 		tempObj.transform.SetParent(actualList, false);
     	UI_CraftSlot scr = tempObj.GetComponent<UI_CraftSlot>();
     	craftSlots.Add(scr);
 
-		scr.Init(item);
+		scr.Init(recipe);
 	}
 
 	public void ShowCraft(ReceipesAsset recipe, int slotIndex)
