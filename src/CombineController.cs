@@ -53,7 +53,7 @@ public class CombineController : MonoBehaviour
     /// False while the combine shake animation runs, which blocks new inputs and a second combine.
     /// </summary>
     private bool canCombine = true;
-    List<UI_RecipeCombinationRow> combineRecipe = new List<UI_RecipeCombinationRow>();
+    List<UI_RecipeCombinationRow> recipeRows = new List<UI_RecipeCombinationRow>();
 
     void Save()
     {
@@ -66,9 +66,9 @@ public class CombineController : MonoBehaviour
         {
             GameObject r = Instantiate(combineListPrefab);
             r.transform.SetParent(combineActualList, false);
-            combineRecipe.Add(r.GetComponent<UI_RecipeCombinationRow>());
+            recipeRows.Add(r.GetComponent<UI_RecipeCombinationRow>());
             // Row i is built from recipes[i], so the rows keep the order of the recipe list.
-            combineRecipe[i].Init(combinationList.recipes[i], true);
+            recipeRows[i].Init(combinationList.recipes[i], true);
         }
 
         mainContainer.SetActive(false);
@@ -208,9 +208,9 @@ public class CombineController : MonoBehaviour
         combineListContainer.SetActive(true);
 
         ///show
-        for (var i = 0; i < combineRecipe.Count; i++)
+        for (var i = 0; i < recipeRows.Count; i++)
         {
-            combineRecipe[i].Show(tier);
+            recipeRows[i].Show(tier);
         }
 
         mainContainer.SetActive(false);
