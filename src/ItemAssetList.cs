@@ -50,15 +50,15 @@ public class ItemAssetList : ScriptableObject {
         return null;
     }
 
-    public Sprite Sprite(int poolId)
+    public Sprite Sprite(int id)
     {
-        ItemAsset item = Item(poolId);
+        ItemAsset item = Item(id);
         return item != null ? item.sprite : null;
     }
 
-    public string Title(int poolId)
+    public string Title(int id)
     {
-        ItemAsset item = Item(poolId);
+        ItemAsset item = Item(id);
         return item != null ? item.name : string.Empty;
     }
 }
