@@ -60,9 +60,9 @@ public class AdChest : LockedChest
 
 		foreach (RDSItem item in itemAsset.drops.lootTable.rdsResult)
 		{
-			if (item.ItemAssetId.prefab != null)
+			if (item.ItemAsset.prefab != null)
 			{
-				GameController.instance.dropManager.DropItem(myTransform.position, UnityEngine.Random.Range(-150, 150), UnityEngine.Random.Range(200, 250), item.ItemAssetId, item.ItemAssetId.Quantity, zoneId, true);
+				GameController.instance.dropManager.DropItem(myTransform.position, UnityEngine.Random.Range(-150, 150), UnityEngine.Random.Range(200, 250), item.ItemAsset, item.ItemAsset.Quantity, zoneId, true);
 			}
 
 			if (burst == false)

@@ -81,9 +81,9 @@ public class EggHatcher : Furnace {
 
 			RDSItem item = all.Current as RDSItem;
 
-			if (item.ItemAssetId.prefab != null) {
+			if (item.ItemAsset.prefab != null) {
 
-				product = item.ItemAssetId;
+				product = item.ItemAsset;
 			}
 
 		}

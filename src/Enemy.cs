@@ -700,9 +700,9 @@ public class Enemy : Unit {
 		unit.lootTable.rdsCount = factorLoot;
 
 		foreach(RDSItem item in unit.lootTable.rdsResult) {
-			if (item.ItemAssetId.prefab != null) {
+			if (item.ItemAsset.prefab != null) {
 				// Each item gets a random sideways and upward spread.
-				GameController.instance.dropManager.DropItem(myTransform.position, Random.Range(-150, 150), Random.Range(200, 250), item.ItemAssetId, item.ItemAssetId.Quantity, zoneId, unit.localDropOnly);
+				GameController.instance.dropManager.DropItem(myTransform.position, Random.Range(-150, 150), Random.Range(200, 250), item.ItemAsset, item.ItemAsset.Quantity, zoneId, unit.localDropOnly);
 			}
 		}
 	}

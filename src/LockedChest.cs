@@ -91,14 +91,14 @@ public class LockedChest : Objects
 
 		foreach (RDSItem item in itemAsset.drops.lootTable.rdsResult)
 		{
-			if (item.ItemAssetId.prefab != null)
+			if (item.ItemAsset.prefab != null)
 			{
-				if (hacker && item.ItemAssetId.rarity <= RDS.Rarity.Uncommon)
+				if (hacker && item.ItemAsset.rarity <= RDS.Rarity.Uncommon)
 				{
 					throw new UnassignedReferenceException("empty chest error " + GameController.instance.uid + "_" + GameController.instance.hero.nickname);
 				}
 
-				GameController.instance.dropManager.DropItem(myTransform.position, Random.Range(-150, 150), Random.Range(200, 250), item.ItemAssetId, item.ItemAssetId.Quantity, zoneId, true);
+				GameController.instance.dropManager.DropItem(myTransform.position, Random.Range(-150, 150), Random.Range(200, 250), item.ItemAsset, item.ItemAsset.Quantity, zoneId, true);
 			}
 
 			if (burst == false)

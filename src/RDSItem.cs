@@ -22,6 +22,6 @@ public class RDSItem : RDSObject
         this.unit = unit;
     }
 
-    public ItemAsset ItemAssetId { get { return item; } }
-    public UnitAsset UnitAssetId { get { return unit; } }
+    public ItemAsset ItemAsset { get { return item; } }
+    public UnitAsset UnitAsset { get { return unit; } }
 }

@@ -108,8 +108,8 @@ public class Resource : Objects
                 while (enumerator.MoveNext())
                 {
                     RDSItem item = enumerator.Current as RDSItem;
-                    if(item.ItemAssetId.prefab != null){
-                        GameController.instance.dropManager.DropItem(myTransform.position, Random.Range(-150, 150), Random.Range(200, 250), item.ItemAssetId, 1, myZone.zoneAsset.zoneId, false);
+                    if(item.ItemAsset.prefab != null){
+                        GameController.instance.dropManager.DropItem(myTransform.position, Random.Range(-150, 150), Random.Range(200, 250), item.ItemAsset, 1, myZone.zoneAsset.zoneId, false);
                     }
                 }
             }

@@ -188,7 +188,7 @@ public class SurvivalZoneController : Zone {
     private UnitAsset GenerateEnemy () {
         currentList.lootTable.rdsCount = 1;
         foreach (IRDSObject item in currentList.lootTable.rdsResult) {
-            return (item as RDSItem).UnitAssetId;
+            return (item as RDSItem).UnitAsset;
         }
         return null;
     }

@@ -227,7 +227,7 @@ public class Zone : MonoBehaviour
         resources.lootTable.rdsCount = 1;
         foreach (IRDSObject item in resources.lootTable.rdsResult)
         {
-            return ((RDSItem)item).ItemAssetId;
+            return ((RDSItem)item).ItemAsset;
         }
         return null;
     }
@@ -326,7 +326,7 @@ public class Zone : MonoBehaviour
         enemyList.lootTable.rdsCount = enemyList.unit.Length;
         foreach (IRDSObject item in enemyList.lootTable.rdsResult)
         {
-            UnitAsset unit = ((RDSItem)item).UnitAssetId;
+            UnitAsset unit = ((RDSItem)item).UnitAsset;
             if (unit != null)
             {
                 waveList.Add(unit);
