@@ -291,7 +291,7 @@ public class CombineController : MonoBehaviour
     void CheckCombine(bool checkOnly = false)
     {
         //check which recipe should have been the input
-        if ((s1 == null || s2 == null))
+        if (s1 == null || s2 == null)
         {
             productImg.enabled = false;
             title.text = string.Empty;

@@ -883,7 +883,7 @@ public class PlayerController : MonoBehaviour
         // A scene object is created and then handed to the requesting player, since that client is
         // not the master and cannot own it by creating it.
         GameObject petObj = 
-            PhotonNetwork.InstantiateSceneObject(petName, myTransform.position, Quaternion.identity, 0, null);;
+            PhotonNetwork.InstantiateSceneObject(petName, myTransform.position, Quaternion.identity, 0, null);
         for(int i = 0; i < PhotonNetwork.playerList.Length; i++)
         {
             if(PhotonNetwork.playerList[i].ID == playerId)
@@ -1215,15 +1215,15 @@ public class PlayerController : MonoBehaviour
         dmgObj.GetComponent<DamageText>().SetDamage(damage, null, false, myTransform.position);
     }
 
-    public void HealText(int damage)
+    public void HealText(int amount)
     {
         GameObject dmgObj = FastPoolManager.GetPool(Definitions.kDmgTextPoolId, null).FastInstantiate();
-        dmgObj.GetComponent<DamageText>().SetHeal(damage, null, false, myTransform.position);
+        dmgObj.GetComponent<DamageText>().SetHeal(amount, null, false, myTransform.position);
     }
-    void HealManaText(int damage)
+    void HealManaText(int amount)
     {
         GameObject dmgObj = FastPoolManager.GetPool(Definitions.kDmgTextPoolId, null).FastInstantiate();
-        dmgObj.GetComponent<DamageText>().SetMana(damage, null, false, myTransform.position);
+        dmgObj.GetComponent<DamageText>().SetMana(amount, null, false, myTransform.position);
     }
 
 

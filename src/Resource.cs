@@ -25,7 +25,7 @@ public class Resource : Objects
         }
 
         if(itemAsset.canFlip){
-            this.sprite.flipX = UnityEngine.Random.Range(0,2) == 1 ? true : false;
+            this.sprite.flipX = UnityEngine.Random.Range(0,2) == 1;
         }
 
         myTransform.localPosition = new Vector3(x,y, -5f);

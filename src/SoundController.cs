@@ -24,8 +24,8 @@ public class SoundController : MonoBehaviour {
 
 
 		// Both toggles default to on (1) when no preference has been stored yet.
-		bool sounds = PlayerPrefs.GetInt("sound", 1) == 1 ? true : false;
-		bool music = PlayerPrefs.GetInt("music", 1) == 1 ? true : false;
+		bool sounds = PlayerPrefs.GetInt("sound", 1) == 1;
+		bool music = PlayerPrefs.GetInt("music", 1) == 1;
 		if (currentMusic == null)
 		{
 			// In December the XMAS group replaces the intro group, matching PlayTownMusic.
@@ -50,7 +50,7 @@ public class SoundController : MonoBehaviour {
 	{
 
 		GameController.instance.sound.PlayClick();
-		bool sounds = PlayerPrefs.GetInt("sound", 1) == 1 ? true : false;
+		bool sounds = PlayerPrefs.GetInt("sound", 1) == 1;
 		sounds = !sounds;
 
 		if (log)
@@ -67,7 +67,7 @@ public class SoundController : MonoBehaviour {
 	{
 		GameController.instance.sound.PlayClick();
 
-		bool music = PlayerPrefs.GetInt("music", 1) == 1 ? true : false;
+		bool music = PlayerPrefs.GetInt("music", 1) == 1;
 		music = !music; 
 
 		if (log)

@@ -23,7 +23,7 @@ public class UI_SellScreen : MonoBehaviour {
 	/// A price of zero or less hides the label but still sets its text.
 	/// </summary>
 	public void SetPrice(int price) {
-		this.price.gameObject.SetActive((price > 0));
+		this.price.gameObject.SetActive(price > 0);
 		this.price.text = Definitions.PriceString(price);
 	}
 }

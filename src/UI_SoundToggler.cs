@@ -14,9 +14,9 @@ public class UI_SoundToggler : MonoBehaviour {
 
 	private void Start() {
 		if (!music) {
-			status = (PlayerPrefs.GetInt("sound", 1) == 1) ? true : false;
+			status = PlayerPrefs.GetInt("sound", 1) == 1;
 		} else {
-			status = (PlayerPrefs.GetInt("music", 1) == 1) ? true : false;
+			status = PlayerPrefs.GetInt("music", 1) == 1;
 		}
 		// Start inverts the loaded value once through Toggle, so status ends opposite to the saved
 		// setting, and the colours are picked to match that.
