@@ -38,7 +38,8 @@ namespace GooglePlayGames
         public void OpenWithAutomaticConflictResolution(string filename, DataSource source, ConflictResolutionStrategy resolutionStrategy, Action<SavedGameRequestStatus, ISavedGameMetadata> callback)
         {
             var meta = new Metadata { Filename = filename };
-            if (File.Exists(PathOf(meta) + ".time")) meta.TotalTimePlayed = TimeSpan.FromTicks(long.Parse(File.ReadAllText(PathOf(meta) + ".time")));
+            string timePath = PathOf(meta) + ".time";
+            if (File.Exists(timePath)) meta.TotalTimePlayed = TimeSpan.FromTicks(long.Parse(File.ReadAllText(timePath)));
             callback(SavedGameRequestStatus.Success, meta);
         }
 
